@@ -95,7 +95,7 @@ public class ChatGetNewFriendMgr : MonoBehaviour
                 item.transform.parent = Content.transform;
                 item.transform.localScale = new Vector3(1, 1, 1);
 
-                EventListener.Get(item).onClick = OnUserItemClick;
+                GestureEvent.Get(item).onClick = OnUserItemClick;
             }
         }
     }
@@ -122,7 +122,7 @@ public class ChatGetNewFriendMgr : MonoBehaviour
             item.transform.parent = Content.transform;
             item.transform.localScale = new Vector3(1, 1, 1);
 
-            EventListener.Get(item).onClick = OnUserItemClick;
+            GestureEvent.Get(item).onClick = OnUserItemClick;
         }
     }
 

@@ -71,7 +71,7 @@ public class ChatSetStart : MonoBehaviour
             }
         });
         
-        EventListener.Get(btnSave).onClick = (btn) =>
+        GestureEvent.Get(btnSave).onClick = (btn) =>
         {
             string s = inputField.text;
             if (inputField.text.Length < 0 || inputField.text.Length > 600)

@@ -33,7 +33,7 @@ public class FriendBtnEvent : MonoBehaviour
         HWChatTool.SetText(go, TextUserIDPath, "ID:" + gameObject.name);
 
         GameObject BtnDel = HWChatTool.FindGo(go, BtnDelRecentPath);
-        EventListener.Get(BtnDel).onClick = (temp) =>
+        GestureEvent.Get(BtnDel).onClick = (temp) =>
         {
             HWChatTool.SoundMgr.PlayEffect(EffectClick);
             // Removes the unread-count row for this sender before the recent entry is dropped, so

@@ -96,7 +96,7 @@ public class HWChatMain : MonoBehaviour
         HWChatTool.SetText(go, "Frame/Text_Tip", "您有" + cnt + "条未处理的好友请求!");
         
         GameObject BtnCheck = HWChatTool.FindGo(go, "Frame/Btn_Check");
-        EventListener.Get(BtnCheck).onClick = (temp) =>
+        GestureEvent.Get(BtnCheck).onClick = (temp) =>
         {
             // Reuses the new-apply button's own handler instead of copying its logic.
             UnityEngine.UI.Button btn = HWChatTool.FindGo(gameObject,

@@ -14,7 +14,7 @@ public class HWChatTool : MonoBehaviour
     /// <summary>
     /// 数据管理
     /// </summary>
-    public static ChatDataMgr ChatDataMgr = new ChatDataMgr();
+    public static UserDataMgr ChatDataMgr = new UserDataMgr();
 
     public static  HWChatMain HWChatMain = null;
 

@@ -58,7 +58,7 @@ public class HWInvites : MonoBehaviour {
 				// the button name.
 				InviteListDic.Add(node["CIID"].ToString(), GO);
 				if(node["ImgUrl"]!=null)
-					HWChatTool.SetHeadImd(GO, PromptImgHeadPath, node["ImgUrl"].ToString());
+					HWChatTool.SetHeadImd(GO, ImgHeadPath, node["ImgUrl"].ToString());
 				HWChatTool.SetText(GO, TextNickNamePath, node["NickName"].ToString());
 				HWChatTool.SetText(GO, TextChatPath, node["InviteMsg"].ToString());
 				GameObjectInfo GOI = GO.GetComponent<GameObjectInfo>();
@@ -69,7 +69,7 @@ public class HWInvites : MonoBehaviour {
 				GOI.SetGoInfo("IsRead", node["IsRead"].ToString());
 				// The row and the prompt button both carry the same GameObjectInfo keys, so
 				// OpenApplyInvite can handle either.
-				EventListener.Get(GO).onClick = OpenApplyInvite;
+				GestureEvent.Get(GO).onClick = OpenApplyInvite;
 				GO.transform.parent = InviteContent.transform;
 				GO.transform.localScale= new Vector3(1,1,1);
 				// Rows with IsRead "0" move to the top, so unread invitations collect above read
@@ -100,7 +100,7 @@ public class HWInvites : MonoBehaviour {
 				HWChatTool.SetHeadImd(PromptGo, PromptImgHeadPath, user["ImgUrl"].ToString());
 			HWChatTool.SetText(PromptGo, PromptTextTipPath, user["InviteMsg"].ToString());
 			GameObject BtnCheck = HWChatTool.FindGo(PromptGo, "Frame/Btn_Check");
-			EventListener.Get(BtnCheck).onClick = OpenApplyInvite;
+			GestureEvent.Get(BtnCheck).onClick = OpenApplyInvite;
 			GameObjectInfo GOI = BtnCheck.GetComponent<GameObjectInfo>();
 			GOI.SetGoInfo("ByInvite", user["ByInvite"].ToString());
 			GOI.SetGoInfo("ImgUrl", user["ImgUrl"].ToString());
@@ -126,10 +126,10 @@ public class HWInvites : MonoBehaviour {
 		// Each button's name holds the ByInvite value, and the click handlers read it back from
 		// go.name.
 		BtnApply.name = GOI.GetGoInfo("ByInvite");
-		EventListener.Get(BtnApply).onClick = BtnApplyEvent;
+		GestureEvent.Get(BtnApply).onClick = BtnApplyEvent;
 		GameObject BtnReject = HWChatTool.FindGo(ApplyFriendGo, ApplyBtnRejectPath);
 		BtnReject.name = GOI.GetGoInfo("ByInvite");
-		EventListener.Get(BtnReject).onClick = BtnRejectEvent;
+		GestureEvent.Get(BtnReject).onClick = BtnRejectEvent;
 
 	}
 

@@ -138,7 +138,7 @@ public class MsgBoxMgr : MonoBehaviour
     {
         GameObject MailPrompt = Instantiate(HWChat_NewMailPrompt);
         GameObject Btn_Check = FindGo(MailPrompt, "Frame/Btn_Check");
-        EventListener.Get(Btn_Check).onClick = delegate (GameObject go)
+        GestureEvent.Get(Btn_Check).onClick = delegate (GameObject go)
         {
             if (CheckMailCallBack != null)
             {
@@ -883,7 +883,7 @@ public class MsgBoxMgr : MonoBehaviour
         if (url.Length > 12 && url.ToString().Substring(0, 4) == "http")
         {
             Btn_OpenUrl.SetActive(true);
-            EventListener.Get(Btn_OpenUrl).onClick = delegate (GameObject btn)
+            GestureEvent.Get(Btn_OpenUrl).onClick = delegate (GameObject btn)
             {
                 SoundMgr.PlayEffect(EffectClick);
                 API.OpenUrl(url);
@@ -894,7 +894,7 @@ public class MsgBoxMgr : MonoBehaviour
         {
             Btn_OpenUrl.SetActive(false);
         }
-        EventListener.Get(Btn_Copy).onClick = delegate (GameObject btn)
+        GestureEvent.Get(Btn_Copy).onClick = delegate (GameObject btn)
         {
             SoundMgr.PlayEffect(EffectClick);
             API.SetClipboardContent(url);

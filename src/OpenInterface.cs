@@ -1,5 +1,5 @@
 using DG.Tweening;
-using HWChatTool;
+using static HWChatTool;
 
 using UnityEngine;
 using UnityEngine.UI;

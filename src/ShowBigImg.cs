@@ -1,4 +1,4 @@
-using HWChatTool;
+using static HWChatTool;
 using UnityEngine;
 using UnityEngine.UI;
 public class ShowBigImg : MonoBehaviour
