@@ -70,7 +70,7 @@ public class OpenFileDialog : MonoBehaviour
 
     public void OpenFile()
     {
-
+        StartCoroutine(openFile());
 
     }
 
