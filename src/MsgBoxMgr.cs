@@ -9,6 +9,8 @@ using SLua;
 
 public class MsgBoxMgr : MonoBehaviour
 {
+    // The chat root, HWChatTool.HWChatMain: the type's own name would hide the static field.
+    private static HWChatMain HWChatMain { get { return HWChatTool.HWChatMain; } }
     public Text TextChatNickName;
 
     public AudioClip EffectClick;
