@@ -17,6 +17,12 @@ namespace UnityEngine
         static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
         const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
+        static Host()
+        {
+            // The engine logs an exception thrown on another thread (a socket callback) and goes on.
+            System.Runtime.ExceptionServices.ExceptionHandling.SetUnhandledExceptionHandler(e => { Debug.LogException(e); return true; });
+        }
+
         /// <summary>Called once per frame after the scripts' Update (the tween engine's hook).</summary>
         public static event Action<float> LateFrame;
         /// <summary>Where Application.persistentDataPath and streamingAssetsPath live.</summary>
