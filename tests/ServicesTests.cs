@@ -1,0 +1,82 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using cn.sharesdk.unity3d;
+using SLua;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class ServicesTests : SceneTest
+{
+    /// <summary>A silent WAV file of the given length (1000 bytes a second).</summary>
+    static void Wav(string dir, string name, float seconds)
+    {
+        Directory.CreateDirectory(dir);
+        byte[] b = new byte[44 + (int)(seconds * 1000)];
+        Encoding.ASCII.GetBytes("RIFF    WAVE").CopyTo(b, 0);
+        BitConverter.GetBytes(1000).CopyTo(b, 28);
+        File.WriteAllBytes(Path.Combine(dir, name + ".wav"), b);
+    }
+
+    static SoundManager Sound(int effects)
+    {
+        GameObject go = new GameObject("Sound");
+        SoundManager sm = go.AddComponent<SoundManager>();
+        sm.musicSource = go.AddComponent<AudioSource>();
+        sm.ettectSource = Enumerable.Range(0, effects).Select(i => go.AddComponent<AudioSource>()).ToArray();
+        Host.Frame();
+        return sm;
+    }
+
+    static string Res() { return Resources.folder = Host.DataFolder + "/Resources"; }
+
+    [Fact]
+    public void SoundManagerPlaysAndStopsMusicFromResourcesAtItsVolume()
+    {
+        Wav(Res(), "bgm", 2);
+        SoundManager sm = Sound(1);
+        Assert.Same(sm, API.soundMgr);
+        Assert.Same(sm, HWChatTool.SoundMgr);
+        sm.ChangeMusicVolume(50);
+        sm.PlayMusic("bgm");
+        Assert.Equal("bgm", sm.musicSource.clip.name);
+        Assert.Equal(0.5f, sm.musicSource.volume);
+        Assert.True(sm.musicSource.isPlaying);
+        sm.StopMusic();
+        Assert.False(sm.musicSource.isPlaying);
+    }
+
+    [Fact]
+    public void EffectsTakeTheFirstIdleSourceAndAreDroppedWhenAllPlay()
+    {
+        Wav(Res(), "a", 0.5f);
+        Wav(Res(), "b", 2);
+        Wav(Res(), "c", 1);
+        SoundManager sm = Sound(2);
+        sm.ChangeEffectVolume(30);
+        Assert.All(sm.ettectSource, s => Assert.Equal(0.3f, s.volume));
+        sm.PlayEffect("a");
+        sm.PlayEffect("b");
+        sm.PlayEffect("c");
+        Assert.Equal(new[] { "a", "b" }, sm.ettectSource.Select(s => s.clip.name));
+        Host.Frame(0.6f);
+        sm.PlayEffect("c");
+        Assert.Equal(new[] { "c", "b" }, sm.ettectSource.Select(s => s.clip.name));
+        Assert.True(sm.ettectSource[0].isPlaying);
+    }
+
+    [Fact]
+    public void BundleClipsAreFoundOnlyAfterInitSoundAB()
+    {
+        const string path = "Assets/Sound/boom.wav";
+        Wav(API.AssetRoot + "soundmanage_sound.ab/Assets/Sound", "boom", 1);
+        SoundManager sm = Sound(1);
+        Assert.Null(sm.GetAudioClip(path));
+        sm.InitSoundAB();
+        Assert.Equal("boom", sm.GetAudioClip(path).name);
+    }
+}
