@@ -79,4 +79,34 @@ public class ServicesTests : SceneTest
         sm.InitSoundAB();
         Assert.Equal("boom", sm.GetAudioClip(path).name);
     }
+
+    [Fact]
+    public void UserDataSurvivesIntoANewMgrThroughFormData()
+    {
+        UserDataMgr first = new UserDataMgr();
+        first.SetValue("name", "Lee");
+        first.SetValue("gone", "x");
+        first.RemoveKey("gone");
+        Assert.True(first.SaveData());
+        Assert.True(File.Exists(Host.DataFolder + "/persistent/FormData.abt"));
+        UserDataMgr next = new UserDataMgr();
+        Assert.Equal("Lee", next.GetValue("name"));
+        Assert.True(next.HasKey("name"));
+        Assert.False(next.HasKey("gone"));
+    }
+
+    [Fact]
+    public void UserDataIgnoresEmptyKeysAndValuesAndReadsNullAfterCleanMgr()
+    {
+        UserDataMgr mgr = new UserDataMgr();
+        mgr.SetValue("", "v");
+        mgr.SetValue("k", "");
+        mgr.SetValue("keep", "1");
+        Assert.False(mgr.HasKey("k"));
+        mgr.CleanMgr();
+        Assert.Null(mgr.GetValue("keep"));
+        Assert.False(mgr.HasKey("keep"));
+        Assert.DoesNotContain("\"\"", File.ReadAllText(API.AssetRoot + "FormData.abt"));
+        Assert.Equal("1", new UserDataMgr().GetValue("keep"));
+    }
 }
