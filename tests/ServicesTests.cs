@@ -109,4 +109,46 @@ public class ServicesTests : SceneTest
         Assert.DoesNotContain("\"\"", File.ReadAllText(API.AssetRoot + "FormData.abt"));
         Assert.Equal("1", new UserDataMgr().GetValue("keep"));
     }
+
+    static ShareSDKManager Share()
+    {
+        GameObject go = new GameObject("ShareSDK", typeof(ShareSDK), typeof(ShareSDKManager));
+        Host.Frame();
+        return go.GetComponent<ShareSDKManager>();
+    }
+
+    [Fact]
+    public void ShareToWeChatLogsTheServicesAnswer()
+    {
+        ShareSDKManager mgr = Share();
+        ShareSDK sdk = mgr.GetComponent<ShareSDK>();
+        Assert.Same(mgr, API.sharesdkMgr);
+        mgr.ShareToWeChat("text", "img", "title", "url", 1);
+        Assert.Equal("cancel!!!", Debug.lines.Last());
+        sdk.shareState = ResponseState.Success;
+        sdk.shareData = new Hashtable { { "id", "7" } };
+        mgr.OnClickedToShare();
+        Assert.Equal("{\"id\":\"7\"}", Debug.lines.Last());
+    }
+
+    [Theory]
+    [InlineData(ResponseState.Success, "{\"nickname\":\"Lee\"}")]
+    [InlineData(ResponseState.Fail, "fail")]
+    [InlineData(ResponseState.Cancel, "cancel")]
+    public void WeChatLoginAnswersLuaOnceAfterAnAuthorisation(ResponseState info, string answer)
+    {
+        ShareSDKManager mgr = Share();
+        ShareSDK sdk = mgr.GetComponent<ShareSDK>();
+        List<object> got = new List<object>();
+        mgr.SetLuaCallBack(new LuaFunction(a => got.Add(a[0])));
+        mgr.WeChatLogin();
+        Assert.Empty(got);
+        sdk.authState = ResponseState.Success;
+        sdk.userInfoState = info;
+        sdk.userInfoData = new Hashtable { { "nickname", "Lee" } };
+        mgr.WeChatLogin();
+        Assert.Equal(new object[] { answer }, got);
+        sdk.GetUserInfo(PlatformType.WeChat);
+        Assert.Single(got);
+    }
 }
