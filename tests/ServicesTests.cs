@@ -151,4 +151,78 @@ public class ServicesTests : SceneTest
         sdk.GetUserInfo(PlatformType.WeChat);
         Assert.Single(got);
     }
+
+    [Fact]
+    public void SmallToolsOpenCreateDestroyAndStore()
+    {
+        Wav(Res(), "click", 1);
+        SoundManager sm = Sound(2);
+        AudioClip click = sm.GetAudioClip("click");
+        GameObject prefab = new GameObject("Panel");
+        GameObject tools = new GameObject("Tools", typeof(OpenInterface), typeof(CreateObj), typeof(GameObjectInfo), typeof(test), typeof(Text));
+        OpenInterface open = tools.GetComponent<OpenInterface>();
+        open.EffectClick = click;
+        open.Prefab = prefab;
+        Assert.Equal("Panel(Clone)", open.OpenPrefabAndReturn().name);
+        tools.GetComponent<CreateObj>().Prefabs = new[] { prefab, null };
+        Assert.Equal("Panel(Clone)", tools.GetComponent<CreateObj>().InstantiatePrefab(0).name);
+        Assert.Null(tools.GetComponent<CreateObj>().InstantiatePrefab(1));
+        GameObject victim = new GameObject("Victim", typeof(DestoryGo));
+        victim.GetComponent<DestoryGo>().Effect = click;
+        victim.GetComponent<DestoryGo>().DestoryStart();
+        Host.Frame();
+        Assert.True(victim == null);
+        Assert.Equal(new[] { click, click }, sm.ettectSource.Select(s => s.clip));
+
+        GameObjectInfo info = tools.GetComponent<GameObjectInfo>();
+        info.SetGoInfo("k", "v");
+        Assert.Equal("v", info.GetGoInfo("k"));
+        Assert.Equal("", info.GetGoInfo("none"));
+        tools.GetComponent<test>().text = tools.GetComponent<Text>();
+        tools.GetComponent<test>().setText("hi");
+        Assert.Equal("hi", tools.GetComponent<Text>().text);
+        ByteArrayTool bytes = new ByteArrayTool();
+        bytes.writeByte(1);
+        bytes.writeByte(2);
+        Assert.Equal(new byte[] { 1, 2 }, bytes.GetAllBytes());
+    }
+
+    [Fact]
+    public void DebugToolsShowsTheLogAndItsCleanButtonEmptiesIt()
+    {
+        GameObject go = new GameObject("Debug", typeof(DebugTools));
+        DebugTools.log = "hello";
+        GUI.Click(Vector2.zero);
+        Host.Frame();
+        Assert.Same(go, DebugTools.obj);
+        Assert.Equal(new[] { "hello" }, GUI.labels);
+        GUI.Click(new Vector2(Screen.width - 30, Screen.height - 20));
+        Host.Frame();
+        Assert.Equal("", DebugTools.log);
+        Assert.Equal(new[] { "" }, GUI.labels);
+    }
+
+    [Fact]
+    public void MessengerHelperCleansWhenDisabledAndGoesOnQuit()
+    {
+        GameObject go = new GameObject("Helper", typeof(MessengerHelper));
+        Messenger.eventTable["evt"] = (Callback)(() => { });
+        go.SetActive(false);
+        Assert.Empty(Messenger.eventTable);
+        go.SetActive(true);
+        Host.Quit();
+        Host.Frame();
+        Assert.True(go == null);
+    }
+
+    [Fact]
+    public void KillAllChildRemovesEveryChildAtTheFrameEnd()
+    {
+        GameObject list = new GameObject("List", typeof(GameObjectKillChild));
+        for (int i = 0; i < 3; i++) new GameObject("Row" + i).transform.SetParent(list.transform);
+        list.GetComponent<GameObjectKillChild>().KillAllChild();
+        Assert.Equal(3, list.transform.childCount);
+        Host.Frame();
+        Assert.Equal(0, list.transform.childCount);
+    }
 }
