@@ -1,0 +1,123 @@
+// The start: plays the engine's part for the chat scene. It builds the scene (ChatScene), gives the
+// Lua side's callbacks as functions that print what they receive, logs in to the chat server at
+// 127.0.0.1:PORT, runs the player loop at about 30 frames a second and takes the player's lines
+// from its input: click PATH, type PATH TEXT, drag PATH DX DY, show [PATH], quit.
+using System;
+using System.Collections.Concurrent;
+using System.Diagnostics;
+using System.Linq;
+using System.Threading;
+using SLua;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class Program
+{
+    public static void Main(string[] args)
+    {
+        if (args.Length < 2)
+        {
+            Console.WriteLine("usage: Example USERID PORT [IMG] [PHONE] [SESSION]");
+            return;
+        }
+        GameObject chat = ChatScene.Build();
+        MsgBoxMgr box = chat.GetComponent<HWChatMain>().MsgBoxMgr;
+        box.ShowPromptCallBack = Lua("ShowPromptCallBack");
+        box.UpdateGoldCallBack = Lua("UpdateGoldCallBack");
+        box.CheckMailCallBack = Lua("CheckMailCallBack");
+        box.GiftChatCallBack = Lua("GiftChatCallBack");
+        Host.Frame();
+        chat.GetComponent<ChatMsgMgr>().InitInfoAndLogin(int.Parse(args[0]), Arg(args, 2), Arg(args, 3), Arg(args, 4),
+            "127.0.0.1", int.Parse(args[1]));
+
+        ConcurrentQueue<string> lines = new ConcurrentQueue<string>();
+        new Thread(() =>
+        {
+            string line;
+            while ((line = Console.ReadLine()) != null) lines.Enqueue(line);
+            lines.Enqueue("quit");
+        }) { IsBackground = true }.Start();
+
+        Stopwatch frame = new Stopwatch();
+        while (true)
+        {
+            frame.Restart();
+            while (lines.TryDequeue(out string line))
+            {
+                bool go = true;
+                try { go = Handle(line); }
+                catch (Exception e) { Console.WriteLine(e.Message); }
+                if (!go)
+                {
+                    Host.Quit();
+                    Host.Reset();
+                    return;
+                }
+            }
+            Host.Frame(1f / 30);
+            Thread.Sleep(Math.Max(0, 33 - (int)frame.ElapsedMilliseconds));
+        }
+    }
+
+    static string Arg(string[] args, int i)
+    {
+        return args.Length > i ? args[i] : string.Empty;
+    }
+
+    static LuaFunction Lua(string name)
+    {
+        return new LuaFunction(a => Console.WriteLine("Lua " + name + "(" + string.Join(", ", a) + ")"));
+    }
+
+    /// <summary>One player line; false on quit.</summary>
+    static bool Handle(string line)
+    {
+        string[] words = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0) return true;
+        if (words[0] == "quit") return false;
+        GameObject go = words.Length > 1 ? GameObject.Find("/" + words[1]) : null;
+        if (words.Length > 1 && go == null)
+        {
+            Console.WriteLine("no active object at " + words[1]);
+            return true;
+        }
+        switch (words[0])
+        {
+            case "click":
+                Host.Click(go);
+                break;
+            case "type":
+                InputField field = go.GetComponent<InputField>();
+                field.text = words.Length > 2 ? words[2] : string.Empty;
+                field.onEndEdit.Invoke(field.text);
+                break;
+            case "drag":
+                string[] d = words[2].Split(' ');
+                Host.Drag(go, new Vector2(float.Parse(d[0]), float.Parse(d[1])), 5);
+                break;
+            case "show":
+                foreach (GameObject top in go != null ? new[] { go } : Host.AllObjects().Where(g => g.transform.parent == null).ToArray())
+                    Show(top, 0);
+                break;
+            default:
+                Console.WriteLine("commands: click PATH | type PATH TEXT | drag PATH DX DY | show [PATH] | quit");
+                break;
+        }
+        return true;
+    }
+
+    /// <summary>The active objects under go, indented, with their texts: the screen.</summary>
+    static void Show(GameObject go, int depth)
+    {
+        if (!go.activeSelf) return;
+        string line = new string(' ', depth * 2) + go.name;
+        Text text = go.GetComponent<Text>();
+        if (text != null) line += " \"" + text.text + "\"";
+        InputField field = go.GetComponent<InputField>();
+        if (field != null) line += " [" + field.text + "]";
+        Toggle toggle = go.GetComponent<Toggle>();
+        if (toggle != null) line += toggle.isOn ? " (on)" : " (off)";
+        Console.WriteLine(line);
+        for (int i = 0; i < go.transform.childCount; i++) Show(go.transform.GetChild(i).gameObject, depth + 1);
+    }
+}
