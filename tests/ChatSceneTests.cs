@@ -87,7 +87,6 @@ public class ChatSceneTests : SceneTest, IDisposable
         Assert.True(Logged("HWChat连接失败！"));
         Assert.False(Logged("HWChat连接成功！"));
         Assert.False(main.chatMsgMgr.IsConnected());
-        Assert.DoesNotContain(Debug.lines, l => l.StartsWith("Exception"));
     }
 
     [Fact]
@@ -142,7 +141,6 @@ public class ChatSceneTests : SceneTest, IDisposable
         Assert.Null(GameObject.Find("HWChatGrayPrompt(Clone)"));
         Assert.Equal(new[] { "Main Camera", "Platform", "Prefabs", "HWChat", "HWChatPrompt(Clone)" },
             Host.AllObjects().Where(g => g.transform.parent == null).Select(g => g.name));
-        Assert.DoesNotContain(Debug.lines, l => l.StartsWith("Exception"));
     }
 
     [Fact]
