@@ -192,4 +192,78 @@ public class NetworkTests : SceneTest, IDisposable
         Assert.Equal(false, e[0]);
         Assert.Contains("ar", (string)e[1]);
     }
+
+    [Fact]
+    public void GetIpTypeGivesIPv4OrIPv6WhenNeedIPV6IsSet()
+    {
+        const string T = "TeltaBex.ClientSocket";
+        LuaState lua = LuaState.main;
+        Lua_TeltaBex_ClientSocket.reg(lua.L);
+        object s = lua.New(T)[1];
+        Assert.Equal(new object[] { true, "127.0.0.1", AddressFamily.InterNetwork }, lua.Call(T, "GetIpType", s, "127.0.0.1", "80"));
+        lua.Set(T, "NeedIPV6", s, true);
+        Assert.Equal(new object[] { true, "127.0.0.1", AddressFamily.InterNetwork }, lua.Call(T, "GetIpType", s, "127.0.0.1", "80"));
+        Assert.Equal(new object[] { true, "::1", AddressFamily.InterNetworkV6 }, lua.Call(T, "GetIpType", s, "::1", "80"));
+    }
+
+    [Fact]
+    public void Type4MessagesWaitForTheNextSendOrTheNextFrame()
+    {
+        GameClientMgr m = Link<GameClientMgr>();
+        Assert.True(Until(() => Got.Contains("heart")));
+        m.SendMsg("{\"type\":4,\"n\":1};");
+        Thread.Sleep(300);
+        Assert.DoesNotContain("\"n\":1", Got);
+        m.SendMsg("{\"type\":2};");
+        Assert.True(Until(() => Got.Contains("{\"type\":2};{\"type\":4,\"n\":1};"), false));
+
+        m.SendMsg("{\"type\":4,\"n\":2};");
+        Thread.Sleep(300);
+        Assert.DoesNotContain("\"n\":2", Got);
+        Assert.True(Until(() => Got.EndsWith("{\"type\":4,\"n\":2};")));
+    }
+
+    [Fact]
+    public void GameClientJoinsAMessageSplitAcrossReadsAndKeepsAPartialTail()
+    {
+        Link<GameClientMgr>();
+        server.Send("{\"a\":");
+        Thread.Sleep(200);
+        Host.Frame();
+        Assert.Empty(Calls);
+        server.Send("1};{\"b\"");
+        Assert.True(Until(() => Calls.Length == 1));
+        server.Send(":2};");
+        Assert.True(Until(() => Calls.Length == 2));
+        Assert.Equal(new[] { "msg 0,{\"a\":1}", "msg 1,{\"a\":1}|{\"b\":2}" }, Calls);
+    }
+
+    [Fact]
+    public void SendMsgAfterTheServerClosedCallsDisconnectCallBack()
+    {
+        GameClientMgr game = Link<GameClientMgr>();
+        ChatClientMgr chat = Link<ChatClientMgr>();
+        server.DropClients();
+        Assert.True(Until(() => !game.Connected() && !chat.Connected(), false));
+        game.SendMsg("x;");
+        chat.SendMsg("x");
+        Assert.Equal(new[] { "lost", "lost" }, Calls);
+    }
+
+    [Fact]
+    public void CloseEmptiesTheListAndCallsNoCallback()
+    {
+        GameClientMgr game = Link<GameClientMgr>();
+        ChatClientMgr chat = Link<ChatClientMgr>();
+        server.Send("a;");
+        Assert.True(Until(() => Calls.Length == 2));
+        game.Close();
+        chat.Close();
+        Assert.Empty(game.GetMsgList());
+        Assert.Empty(chat.GetMsgList());
+        Assert.Equal(0, game.MsgCount + chat.MsgCount);
+        Assert.True(Until(() => server.ClientCount == 0));
+        Host.Run(0.5f);
+        Assert.Equal(2, Calls.Length);
+    }
 }
