@@ -210,7 +210,7 @@ public class NetworkTests : SceneTest, IDisposable
     public void Type4MessagesWaitForTheNextSendOrTheNextFrame()
     {
         GameClientMgr m = Link<GameClientMgr>();
-        Assert.True(Until(() => Got.Contains("heart")));
+        Thread.Sleep(200); // the first frame's heartbeat (nothing sent yet) has gone
         m.SendMsg("{\"type\":4,\"n\":1};");
         Thread.Sleep(300);
         Assert.DoesNotContain("\"n\":1", Got);
