@@ -54,9 +54,8 @@ public class HWInvites : MonoBehaviour {
 			GameObject GO = CreateObj.InstantiatePrefab(0);
 			if(GO!=null)
 			{
-				// The map is keyed by CIID, while BtnRejectEvent looks it up by ByInvite through
-				// the button name.
-				InviteListDic.Add(node["CIID"].ToString(), GO);
+				// Keyed by ByInvite, the button name that BtnRejectEvent looks it up by.
+				InviteListDic.Add(node["ByInvite"].ToString(), GO);
 				if(node["ImgUrl"]!=null)
 					HWChatTool.SetHeadImd(GO, ImgHeadPath, node["ImgUrl"].ToString());
 				HWChatTool.SetText(GO, TextNickNamePath, node["NickName"].ToString());
