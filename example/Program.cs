@@ -26,6 +26,10 @@ public static class Program
         box.UpdateGoldCallBack = Lua("UpdateGoldCallBack");
         box.CheckMailCallBack = Lua("CheckMailCallBack");
         box.GiftChatCallBack = Lua("GiftChatCallBack");
+        // The picture upload goes to a loopback address, never the code's own host: CHAT_UPLOAD_URL,
+        // or port PORT+1 of 127.0.0.1. The file dialog answers the file that COMDLG32_FILE names.
+        box.transform.Find("Btn_Img").GetComponent<OpenFileDialog>().UploadUrl = Environment.GetEnvironmentVariable("CHAT_UPLOAD_URL")
+            ?? "http://127.0.0.1:" + (int.Parse(args[1]) + 1) + "/File/chatupload";
         Host.Frame();
         chat.GetComponent<ChatMsgMgr>().InitInfoAndLogin(int.Parse(args[0]), Arg(args, 2), Arg(args, 3), Arg(args, 4),
             "127.0.0.1", int.Parse(args[1]));

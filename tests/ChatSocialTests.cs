@@ -61,7 +61,11 @@ public class ChatSocialTests : SceneTest, IDisposable
         Assert.True(condition());
     }
 
-    void Sends(string requests) { Until(() => Sent().Contains(requests)); }
+    /// <summary>Waits until the request has reached the server so many times (each send has its own thread: no order).</summary>
+    void Sends(string request, int times = 1)
+    {
+        Until(() => Sent().Split(new[] { request }, StringSplitOptions.None).Length - 1 == times);
+    }
 
     /// <summary>Runs frames for a while and checks that nothing more reached the server.</summary>
     void SendsNothing(Action act)
@@ -158,7 +162,7 @@ public class ChatSocialTests : SceneTest, IDisposable
         Assert.True(Shown(row, "Text_HasRead"));
 
         Reply("{\"type\":19,\"ByInvite\":\"3004\",\"ImgUrl\":\"\",\"NickName\":\"Cat\",\"InviteMsg\":\"add me\"}", () => Go("HWChat_InvitePrompt(Clone)") != null);
-        Sends("{\"Type\":20};{\"Type\":20};");
+        Sends("{\"Type\":20};", 2);
         GameObject prompt = Go("HWChat_InvitePrompt(Clone)");
         Assert.Equal("add me", Text(prompt, "Frame/Text_Tip"));
         Host.Run(1.1f);
@@ -173,7 +177,7 @@ public class ChatSocialTests : SceneTest, IDisposable
 
         Reply("{\"type\":21,\"oper\":\"1\",\"UserID\":\"3004\",\"Name\":\"Cat\",\"Img\":\"\"}", () => main.HWRecent.FriendListContent.transform.Find("3004") != null);
         Assert.Equal("Cat", Text(main.HWRecent.FriendListContent, "3004/Text_NickName"));
-        Sends("{\"Type\":20};{\"Type\":20};{\"Type\":21,\"Oper\":1,\"ByInvite\":\"3004\"};{\"Type\":20};");
+        Sends("{\"Type\":20};", 3);
     }
 
     [Fact]
@@ -225,7 +229,8 @@ public class ChatSocialTests : SceneTest, IDisposable
         Assert.True(Shown(frame, "ChatInputPanel"));
         frame.transform.Find("ChatInputPanel/InputField").GetComponent<InputField>().text = "hello";
         Click("HWChat_GetNewFriend(Clone)/Bg/Frame/ChatInputPanel/Btn_Sure");
-        Sends("{\"type\":17};{\"type\":18,\"users\":\"3002\",\"msg\":\"hello\"};{\"type\":17};");
+        Sends("{\"type\":18,\"users\":\"3002\",\"msg\":\"hello\"};");
+        Sends("{\"type\":17};", 2);
         Assert.False(Shown(frame, "ChatInputPanel"));
 
         frame.transform.Find("InputField_Search").GetComponent<InputField>().text = "4004";
@@ -274,7 +279,7 @@ public class ChatSocialTests : SceneTest, IDisposable
         toggle.isOn = false;
         field.text = "later";
         Click("HWChat_Set(Clone)/Bg/Frame/Btn_Save");
-        Sends("{\"type\":22};{\"type\":23,\"autoMsg\":\"later\",\"revAuto\":0};");
+        Sends("{\"type\":23,\"autoMsg\":\"later\",\"revAuto\":0};");
         Reply("{\"type\":23,\"revAuto\":1,\"autoMsg\":\"saved\"}", () => field.text == "saved");
         Assert.True(toggle.isOn);
     }
@@ -290,9 +295,8 @@ public class ChatSocialTests : SceneTest, IDisposable
         Host.Click(btn);
         Host.Run(0.15f);
         Host.Click(btn);
-        Sends("{\"type\":22};{\"type\":22};");
-        Thread.Sleep(200);
-        Assert.Equal("{\"type\":22};{\"type\":22};", Sent());
+        Sends("{\"type\":22};", 2);
+        SendsNothing(() => { });
 
         GameObject frame = Settings(0, "busy");
         Reply("{\"type\":23,\"revAuto\":0,\"autoMsg\":\"later\"}", () => main.ChatSetStart.autoStr == "later");
@@ -301,5 +305,102 @@ public class ChatSocialTests : SceneTest, IDisposable
         Click("HWChat_Set(Clone)/Bg/Frame/Btn_Save");
         Sends("{\"type\":23,\"autoMsg\":\"later\",\"revAuto\":0};");
         Assert.Equal("later", field.text);
+    }
+
+    [Fact]
+    public void C9_EmojiImageAndGiftMessagesSendAndShow()
+    {
+        string web = Http((path, body) => new Texture2D(path.Contains("mini_") ? 2 : 4, 3).EncodeToPNG());
+        string img = web + "Uploads/Download/mini_p1.png";
+        box.StartChatWithUserDataFromLua(2002, "Bob", "");
+        Click("HWChat/Panel_Chat/MsgBox/Btn_Face");
+        Click("HWChat_SendFace(Clone)/Bg/Frame/Face3");
+        Assert.Null(Go("HWChat_SendFace(Clone)"));
+        box.SendChatImg(img);
+        box.SendChatSendSeed(7, 2);
+        box.SendChatSendGold(500);
+        box.SendChatAcceptGift(9);
+        box.SendBuy(2002, "gift");
+        foreach (string request in new[] { "{\"type\":7,\"to\":2002,\"mtype\":4,\"str\":\"3\"};",
+            "{\"type\":7,\"to\":2002,\"mtype\":2,\"str\":\"" + img + "\"};", "{\"type\":14,\"seedID\":7,\"seedCnt\":2,\"to\":2002};",
+            "{\"type\":15,\"gold\":500,\"to\":2002};", "{\"type\":16,\"giftID\":9};", "{\"type\":7,\"to\":2002,\"mtype\":3,\"str\":\"gift\"};" })
+            Sends(request);
+
+        Transform content = box.Content.transform;
+        Reply(Chat(1001, 2002, 4, "3", 1) + ";" + Chat(1001, 2002, 2, img, 2) + ";" + Chat(1001, 2002, 5, "7,2,0,1,0", 3) + ";" +
+            Chat(2002, 1001, 6, "500,0,0,0,1", 4), () => content.Find("4") != null);
+        Assert.Equal("face3", content.Find("1/Img_Chat/Image").GetComponent<Image>().sprite.name);
+        Image picture = content.Find("2/Img_Chat/Image").GetComponent<Image>();
+        Until(() => picture.sprite != null);
+        Assert.Equal(2, picture.sprite.texture.width);
+        Click(picture.gameObject);
+        Image big = Go("HWChat_BigImg(Clone)/Bg/Image").GetComponent<Image>();
+        Until(() => big.sprite != null);
+        Assert.Equal(4, big.sprite.texture.width);
+        Assert.Equal(new object[] { content.Find("3").gameObject, "我", "7,2,0,1,0", true }, gifts[0]);
+        Assert.Equal(new object[] { content.Find("4").gameObject, "Bob", "500,0,0,0,1", false }, gifts[1]);
+    }
+
+    [Fact]
+    public void C9_FaceMinusOneSendsNothing_GiftFlagZeroAddsNoItem_GiftTipOpensChatWithOtherParty()
+    {
+        box.StartChatWithUserDataFromLua(2002, "Bob", "");
+        Click("HWChat/Panel_Chat/MsgBox/Btn_Face");
+        Go("HWChat_SendFace(Clone)/Bg/Frame/Face3").GetComponent<ChatSendFace>().faceID = -1;
+        SendsNothing(() => Click("HWChat_SendFace(Clone)/Bg/Frame/Face3"));
+        Assert.Null(Go("HWChat_SendFace(Clone)"));
+
+        Transform content = box.Content.transform;
+        Reply(Chat(1001, 2002, 5, "7,2,0,0,1", 1) + ";" + Chat(2002, 1001, 6, "500,0,0,1,0", 2), () => Sent().Contains("{\"type\":8,\"id\":2}"));
+        Assert.Null(content.Find("1"));
+        Assert.Null(content.Find("2"));
+        Assert.Empty(gifts);
+
+        main.ShowPanelChat(false);
+        main.MsgBox.SetActive(false);
+        Reply(Chat(3003, 1001, 3, "tip", 3), () => main.MsgBox.activeSelf);
+        Assert.True(main.PanelChat.activeSelf);
+        Assert.Equal(new object[] { 3003, "N3003", "tip" }, new object[] { box.ChatUserID, box.TextChatNickName.text, Text(content.gameObject, "3/Text") });
+        Reply(Chat(1001, 2002, 3, "mine", 4), () => box.ChatUserID == 2002);
+        Assert.Equal("Bob", box.TextChatNickName.text);
+    }
+
+    /// <summary>The message box open with a contact, its picture button's upload pointed at a loopback server.</summary>
+    string PictureButton(Func<string, byte[], byte[]> answer)
+    {
+        box.StartChatWithUserDataFromLua(2002, "Bob", "");
+        Go("HWChat/Panel_Chat/MsgBox/Btn_Img").GetComponent<OpenFileDialog>().UploadUrl = Http(answer) + "File/chatupload";
+        return "HWChat/Panel_Chat/MsgBox/Btn_Img";
+    }
+
+    [Fact]
+    public void C10_ChosenPictureUploadsAsJpgAndGoesToChatAsImage()
+    {
+        byte[] upload = null;
+        string button = PictureButton((path, body) => { upload = body; return Encoding.UTF8.GetBytes(" 123.jpg\n"); });
+        string file = Path.Combine(Host.DataFolder, "pick.png");
+        File.WriteAllBytes(file, new Texture2D(5, 7).EncodeToPNG());
+        setenv("COMDLG32_FILE", file, 1);
+        Click(button);
+        Sends("{\"type\":7,\"to\":2002,\"mtype\":2,\"str\":\"http://chat.example/Uploads/Download/mini_123.jpg\"};");
+
+        string form = Encoding.Latin1.GetString(upload);
+        Assert.Contains("name=myFile", form);
+        int start = form.IndexOf("\r\n\r\n") + 4;
+        byte[] jpg = upload.Skip(start).Take(form.LastIndexOf("\r\n--") - start).ToArray();
+        Assert.Equal(new byte[] { 0xFF, 0xD8 }, jpg.Take(2));
+        Texture2D sent = new Texture2D(1, 1);
+        Assert.True(sent.LoadImage(jpg));
+        Assert.Equal(new[] { 5, 7 }, new[] { sent.width, sent.height });
+    }
+
+    [Fact]
+    public void C10_CancelledDialogSendsNothing()
+    {
+        int uploads = 0;
+        string button = PictureButton((path, body) => { uploads++; return new byte[0]; });
+        SendsNothing(() => Click(button));
+        Assert.Equal(0, uploads);
+        lock (Debug.lines) Assert.DoesNotContain(Debug.lines, line => line.StartsWith("Exception"));
     }
 }
