@@ -27,6 +27,7 @@ public class RefreshEvent : MonoBehaviour
         {
             // The tip is created once under Content and then reused.
             tip = Instantiate(UpdateTipPre, Content.transform, false);
+            tip.transform.SetSiblingIndex(0);
         }
         if (state)
         {
