@@ -37,13 +37,6 @@ public class ChatPrivateTests : SceneTest, IDisposable
 
     int Times(string request) { return Regex.Matches(Sent(), Regex.Escape(request)).Count; }
 
-    /// <summary>Runs frames in real time until done holds.</summary>
-    static void Until(Func<bool> done)
-    {
-        for (DateTime end = DateTime.Now.AddSeconds(10); !done() && DateTime.Now < end; Thread.Sleep(5)) Host.Frame();
-        Assert.True(done());
-    }
-
     /// <summary>The server sends the messages, then frames run until done holds.</summary>
     void Serve(Func<bool> done, params string[] messages)
     {

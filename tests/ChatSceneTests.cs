@@ -41,18 +41,6 @@ public class ChatSceneTests : SceneTest, IDisposable
 
     bool Logged(string line) { lock (Debug.lines) return Debug.lines.Contains(line); }
 
-    /// <summary>Runs frames in real time until the condition holds.</summary>
-    static void Until(Func<bool> condition, float seconds = 5)
-    {
-        DateTime end = DateTime.Now.AddSeconds(seconds);
-        while (!condition() && DateTime.Now < end)
-        {
-            Host.Frame();
-            Thread.Sleep(10);
-        }
-        Assert.True(condition());
-    }
-
     static int FreePort()
     {
         TcpListener l = new TcpListener(IPAddress.Loopback, 0);

@@ -49,18 +49,6 @@ public class ChatSocialTests : SceneTest, IDisposable
 
     string Sent() { lock (received) return received.ToString(); }
 
-    /// <summary>Runs frames in real time until the condition holds.</summary>
-    static void Until(Func<bool> condition, float seconds = 5)
-    {
-        DateTime end = DateTime.Now.AddSeconds(seconds);
-        while (!condition() && DateTime.Now < end)
-        {
-            Host.Frame();
-            Thread.Sleep(10);
-        }
-        Assert.True(condition());
-    }
-
     /// <summary>Waits until the request has reached the server so many times (each send has its own thread: no order).</summary>
     void Sends(string request, int times = 1)
     {

@@ -1,4 +1,6 @@
+using System;
 using System.IO;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -14,6 +16,13 @@ public abstract class SceneTest
         Host.DataFolder = Path.Combine(Path.GetTempPath(), "client-tests", GetType().Name);
         if (Directory.Exists(Host.DataFolder)) Directory.Delete(Host.DataFolder, true);
         Directory.CreateDirectory(Host.DataFolder);
+    }
+
+    /// <summary>Runs frames in real time until the condition holds (sockets answer on their own threads).</summary>
+    protected static void Until(Func<bool> condition, float seconds = 10)
+    {
+        for (DateTime end = DateTime.Now.AddSeconds(seconds); !condition() && DateTime.Now < end; Thread.Sleep(5)) Host.Frame();
+        Assert.True(condition());
     }
 
     protected static Sprite Blank(string name)
