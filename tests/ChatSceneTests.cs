@@ -41,15 +41,6 @@ public class ChatSceneTests : SceneTest, IDisposable
 
     bool Logged(string line) { lock (Debug.lines) return Debug.lines.Contains(line); }
 
-    static int FreePort()
-    {
-        TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-        l.Start();
-        int port = ((IPEndPoint)l.LocalEndpoint).Port;
-        l.Stop();
-        return port;
-    }
-
     static string TextAt(string path) { return GameObject.Find(path).GetComponent<Text>().text; }
 
     [Fact]
@@ -180,27 +171,11 @@ public class ChatSceneTests : SceneTest, IDisposable
     [Fact]
     public void C12_PicturesDownloadIntoCacheThenLoadFromDiskWithoutNetwork()
     {
-        int port = FreePort(), requests = 0;
+        int requests = 0;
         byte[] png = new Texture2D(2, 3).EncodeToPNG();
-        HttpListener http = new HttpListener();
-        http.Prefixes.Add("http://127.0.0.1:" + port + "/");
-        http.Start();
-        new Thread(() =>
-        {
-            try
-            {
-                while (true)
-                {
-                    HttpListenerContext c = http.GetContext();
-                    Interlocked.Increment(ref requests);
-                    c.Response.OutputStream.Write(png, 0, png.Length);
-                    c.Response.Close();
-                }
-            }
-            catch (Exception) { }
-        }) { IsBackground = true }.Start();
-        string head = "http://127.0.0.1:" + port + "/Uploads/Head/h1";
-        string picture = "http://127.0.0.1:" + port + "/Uploads/Download/mini_p1.jpg";
+        HttpListener http = Listen((path, body) => { Interlocked.Increment(ref requests); return png; }, out string web);
+        string head = web + "Uploads/Head/h1";
+        string picture = web + "Uploads/Download/mini_p1.jpg";
 
         Image[] shown = new Image[4];
         for (int i = 0; i < 4; i++)

@@ -103,33 +103,11 @@ public class ChatSocialTests : SceneTest, IDisposable
             "\",\"InviteMsg\":\"from " + name + "\",\"IsRead\":\"" + isRead + "\"}";
     }
 
-    /// <summary>A loopback HTTP server: answer gives the reply to each request's path and body.</summary>
+    /// <summary>A loopback HTTP server (closed with the test): answer gives the reply to each request's path and body.</summary>
     string Http(Func<string, byte[], byte[]> answer)
     {
-        TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-        free.Start();
-        int port = ((IPEndPoint)free.LocalEndpoint).Port;
-        free.Stop();
-        http = new HttpListener();
-        http.Prefixes.Add("http://127.0.0.1:" + port + "/");
-        http.Start();
-        new Thread(() =>
-        {
-            try
-            {
-                while (true)
-                {
-                    HttpListenerContext c = http.GetContext();
-                    MemoryStream body = new MemoryStream();
-                    c.Request.InputStream.CopyTo(body);
-                    byte[] reply = answer(c.Request.Url.AbsolutePath, body.ToArray());
-                    c.Response.OutputStream.Write(reply, 0, reply.Length);
-                    c.Response.Close();
-                }
-            }
-            catch (Exception) { }
-        }) { IsBackground = true }.Start();
-        return "http://127.0.0.1:" + port + "/";
+        http = Listen(answer, out string url);
+        return url;
     }
 
     /// <summary>The dialog's two buttons, both renamed to the inviter's ID: reject, then apply.</summary>

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -23,6 +25,41 @@ public abstract class SceneTest
     {
         for (DateTime end = DateTime.Now.AddSeconds(seconds); !condition() && DateTime.Now < end; Thread.Sleep(5)) Host.Frame();
         Assert.True(condition());
+    }
+
+    protected static int FreePort()
+    {
+        TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+        l.Start();
+        int port = ((IPEndPoint)l.LocalEndpoint).Port;
+        l.Stop();
+        return port;
+    }
+
+    /// <summary>A loopback HTTP server at url: answer gives the reply to each request's path and body.</summary>
+    protected static HttpListener Listen(Func<string, byte[], byte[]> answer, out string url)
+    {
+        url = "http://127.0.0.1:" + FreePort() + "/";
+        HttpListener http = new HttpListener();
+        http.Prefixes.Add(url);
+        http.Start();
+        new Thread(() =>
+        {
+            try
+            {
+                while (true)
+                {
+                    HttpListenerContext c = http.GetContext();
+                    MemoryStream body = new MemoryStream();
+                    c.Request.InputStream.CopyTo(body);
+                    byte[] reply = answer(c.Request.Url.AbsolutePath, body.ToArray());
+                    c.Response.OutputStream.Write(reply, 0, reply.Length);
+                    c.Response.Close();
+                }
+            }
+            catch (Exception) { }
+        }) { IsBackground = true }.Start();
+        return http;
     }
 
     protected static Sprite Blank(string name)
