@@ -1,7 +1,8 @@
 // The start: plays the engine's part for the chat scene. It builds the scene (ChatScene), gives the
 // Lua side's callbacks as functions that print what they receive, logs in to the chat server at
 // 127.0.0.1:PORT, runs the player loop at about 30 frames a second and takes the player's lines
-// from its input: click PATH, type PATH TEXT, drag PATH DX DY, show [PATH], quit.
+// from its input: click PATH, hold PATH, type PATH TEXT, drag PATH DX DY, show [PATH], quit. A PATH
+// segment may end in #N: the N-th object of that name under its parent, counting from 1.
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
@@ -79,7 +80,7 @@ public static class Program
         string[] words = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
         if (words.Length == 0) return true;
         if (words[0] == "quit") return false;
-        GameObject go = words.Length > 1 ? GameObject.Find("/" + words[1]) : null;
+        GameObject go = words.Length > 1 ? Find(words[1]) : null;
         if (words.Length > 1 && go == null)
         {
             Console.WriteLine("no active object at " + words[1]);
@@ -89,6 +90,13 @@ public static class Program
         {
             case "click":
                 Host.Click(go);
+                break;
+            case "hold":
+                // GestureEvent times a hold by the clock, so frames run for a second of real time.
+                Host.PointerEnter(go);
+                Host.PointerDown(go);
+                for (Stopwatch held = Stopwatch.StartNew(); held.ElapsedMilliseconds < 1000; Thread.Sleep(33)) Host.Frame(1f / 30);
+                Host.PointerUp(go);
                 break;
             case "type":
                 InputField field = go.GetComponent<InputField>();
@@ -104,10 +112,28 @@ public static class Program
                     Show(top, 0);
                 break;
             default:
-                Console.WriteLine("commands: click PATH | type PATH TEXT | drag PATH DX DY | show [PATH] | quit");
+                Console.WriteLine("commands: click PATH | hold PATH | type PATH TEXT | drag PATH DX DY | show [PATH] | quit");
                 break;
         }
         return true;
+    }
+
+    /// <summary>The active object at path from an active root; a segment "name#N" is the N-th child of that name.</summary>
+    static GameObject Find(string path)
+    {
+        Transform[] level = Host.AllObjects().Where(g => g.transform.parent == null && g.activeInHierarchy).Select(g => g.transform).ToArray();
+        Transform found = null;
+        foreach (string segment in path.Trim('/').Split('/'))
+        {
+            string name = segment;
+            int mark = segment.LastIndexOf('#'), n;
+            if (mark < 0 || !int.TryParse(segment.Substring(mark + 1), out n)) n = 1;
+            else name = segment.Substring(0, mark);
+            found = level.Where(t => t != null && t.name == name).Skip(n - 1).FirstOrDefault();
+            if (found == null) return null;
+            level = Enumerable.Range(0, found.childCount).Select(found.GetChild).ToArray();
+        }
+        return found.gameObject.activeInHierarchy ? found.gameObject : null;
     }
 
     /// <summary>The active objects under go, indented, with their texts: the screen.</summary>
