@@ -46,7 +46,7 @@ public class HWInvites : MonoBehaviour {
 	{
 		//销毁原有子对象
 		KillChild.KillAllChild();
-		// Keys are CIID values, and Add throws on a duplicate key, so the map must be empty before
+		// Keys are ByInvite values, and Add throws on a duplicate key, so the map must be empty before
 		// each rebuild.
 		InviteListDic.Clear();
 		foreach(LitJson.JsonData node in data["users"])

@@ -153,7 +153,6 @@ public class TweenManager : MonoBehaviour
                 tween.SetEase(Ease.Linear);
                 break;
         }
-        tween.SetEase(Ease.Linear);
         tween.onComplete = () =>
         {
             if (fun != null)

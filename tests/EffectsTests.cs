@@ -45,14 +45,16 @@ public class EffectsTests : SceneTest
     {
         Tweens();
         var calls = new List<object[]>();
-        GameObject a = At(0, 0), b = At(1, 2), c = At(0, 1), d = At(0, 0), e = At(0, 0);
+        GameObject a = At(0, 0), b = At(1, 2), c = At(0, 1), d = At(0, 0), e = At(0, 0), f = At(0, 0);
         API.tweenMgr.MoveTo(a, new Vector3(10, 0, 0), 1, Rec(calls));
         API.tweenMgr.MoveBy(b, new Vector3(0, 3, 0), 1, Rec(calls));
         API.tweenMgr.MoveByWithMoveType(c, new Vector3(4, 0, 0), 1, 3, Rec(calls));
         API.tweenMgr.MoveToWithMoveType(d, new Vector3(0, 8, 0), 1, 5, Rec(calls));
         API.tweenMgr.Scale(e, new Vector3(2, 2, 2), 1, Rec(calls));
+        API.tweenMgr.MoveByWithMoveType(f, new Vector3(10, 0, 0), 1, 2, null);
         Host.Run(0.5f, 0.25f);
         Assert.Equal("(5.0, 0.0, 0.0)", P(a));
+        Assert.Equal("(2.9, 0.0, 0.0)", P(f)); // type 2 is InSine, not linear
         Assert.Empty(calls);
         Host.Run(2, 0.25f);
         Assert.Equal("(10.0, 0.0, 0.0)", P(a));

@@ -239,6 +239,21 @@ public class NetworkTests : SceneTest, IDisposable
     }
 
     [Fact]
+    public void RelinkHandsTheNewConnectionsMessagesFromIndexZero()
+    {
+        GameClientMgr m = Link<GameClientMgr>();
+        server.Send("a;b;");
+        Assert.True(Until(() => Calls.Length == 1));
+        server.DropClients();
+        Assert.True(Until(() => !m.Connected(), false));
+        m.LinkServer();
+        Assert.True(Until(() => server.ClientCount == 1, false));
+        server.Send("c;");
+        Assert.True(Until(() => Calls.Length == 2));
+        Assert.Equal("msg 0,c", Calls[1]);
+    }
+
+    [Fact]
     public void SendMsgAfterTheServerClosedCallsDisconnectCallBack()
     {
         GameClientMgr game = Link<GameClientMgr>();

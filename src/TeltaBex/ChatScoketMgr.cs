@@ -311,6 +311,7 @@ namespace TeltaBex
             }
             waitSendMsg = string.Empty;
             receiveBuffer = string.Empty;
+            MsgCount = 0;
             receiveList.Clear();
             m_Socket = new System.Net.Sockets.Socket(System.Net.Sockets.AddressFamily.InterNetwork, System.Net.Sockets.SocketType.Stream, System.Net.Sockets.ProtocolType.Tcp);
             m_Socket.Connect(IP, PORT);

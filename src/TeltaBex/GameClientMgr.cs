@@ -271,6 +271,7 @@ namespace TeltaBex
             // previous connection leaks into the new one.
             waitSendMsg = string.Empty;
             receiveBuffer = string.Empty;
+            MsgCount = 0;
             receiveList.Clear();
             m_Socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
             m_Socket.Connect(IP, PORT);
