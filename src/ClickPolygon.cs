@@ -24,12 +24,13 @@ public class ClickPolygon : MonoBehaviour, IPointerClickHandler {
       // shared edge goes to the lower index, because the search stops at the first hit.
       float halfWidth = img.rectTransform.sizeDelta.x * 0.5f + 0.1f;
       float halfHeight = img.rectTransform.sizeDelta.y * 0.5f + 0.1f;
-      // Vertices run top, right, bottom, left around the tile's position, which forms a diamond.
+      // Vertices run top, right, bottom, left around the tile's local position, which forms a
+      // diamond in this object's units, the units of sizeDelta.
       Vector2[] vArr = new Vector2[4] {
-        new Vector2(landObj.transform.position.x, landObj.transform.position.y + halfHeight),
-        new Vector2(landObj.transform.position.x + halfWidth, landObj.transform.position.y),
-        new Vector2(landObj.transform.position.x, landObj.transform.position.y - halfHeight),
-        new Vector2(landObj.transform.position.x - halfWidth, landObj.transform.position.y)
+        new Vector2(landObj.transform.localPosition.x, landObj.transform.localPosition.y + halfHeight),
+        new Vector2(landObj.transform.localPosition.x + halfWidth, landObj.transform.localPosition.y),
+        new Vector2(landObj.transform.localPosition.x, landObj.transform.localPosition.y - halfHeight),
+        new Vector2(landObj.transform.localPosition.x - halfWidth, landObj.transform.localPosition.y)
       };
       areaPolygon.Add(vArr);
     }
@@ -61,8 +62,11 @@ public class ClickPolygon : MonoBehaviour, IPointerClickHandler {
 
   public void OnPointerClick(PointerEventData eventData) {
     Camera cam = Camera.allCameras[0];
+    // The click comes in screen pixels; the canvas's scale and camera bring it to local units.
+    Vector2 point;
+    RectTransformUtility.ScreenPointToLocalPointInRectangle((RectTransform)this.transform, eventData.position, eventData.pressEventCamera, out point);
     for (int i = 0; i < areaPolygon.Count; i++) {
-      bool ret = _Contains(areaPolygon[i], eventData.position);
+      bool ret = _Contains(areaPolygon[i], point);
       if (ret == true) {
         if (ClickCallFunc != null) {
           Debug.Log(eventData.position + "  " + this.transform.position + " isClick:" + ret);

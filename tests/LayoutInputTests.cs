@@ -222,12 +222,19 @@ public class LayoutInputTests : SceneTest
         Assert.Equal(new[] { "(5.0, 6.0, 0.0)", "(5.0, 6.0, 0.0)" }, calls.Select(c => c.Single().ToString()));
     }
 
-    [Fact]
-    public void ClickPolygonNamesTheDiamond()
+    [Theory]
+    [InlineData(1)]
+    [InlineData(2)]
+    public void ClickPolygonNamesTheDiamond(float scale)
     {
         new GameObject("Camera", typeof(Camera));
         var calls = new List<object[]>();
+        // An overlay canvas at the screen's centre, scaled by its canvas scaler.
+        GameObject canvas = new GameObject("Canvas");
+        canvas.transform.position = new Vector3(640, 360, 0);
+        canvas.transform.localScale = new Vector3(scale, scale, 1);
         GameObject board = new GameObject("Board");
+        board.transform.SetParent(canvas.transform, false);
         board.AddComponent<ClickPolygon>().ClickCallFunc = Rec(calls);
         for (int i = 0; i < 9; i++)
         {
@@ -238,7 +245,7 @@ public class LayoutInputTests : SceneTest
         }
         Host.Frame();
         foreach (Vector2 p in new[] { new Vector2(0, -50), new Vector2(50, -25), new Vector2(25, -12.5f), new Vector2(40, 20), new Vector2(1000, 1000) })
-            Host.Click(board, p);
+            Host.Click(board, new Vector2(640, 360) + p * scale);
         Assert.Equal(new[] { "BtnRange4", "BtnRange1", "BtnRange0" }, calls.Select(c => (string)c.Single()));
     }
 

@@ -149,4 +149,14 @@ namespace UnityEngine
             corners[3] = TransformPoint(new Vector3(r.xMax, r.yMin, 0));
         }
     }
+
+    public static class RectTransformUtility
+    {
+        /// <summary>Screen and world coordinates coincide here, whatever the camera.</summary>
+        public static bool ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector2 localPoint)
+        {
+            localPoint = rect.InverseTransformPoint(screenPoint);
+            return true;
+        }
+    }
 }

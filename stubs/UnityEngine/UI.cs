@@ -73,6 +73,8 @@ namespace UnityEngine.EventSystems
         public GameObject pointerPress;
         public GameObject pointerEnter;
         public RaycastResult pointerCurrentRaycast;
+        /// <summary>No camera renders a canvas here (all are as overlay canvases), so none.</summary>
+        public Camera pressEventCamera { get { return null; } }
         public override string ToString() { return "position: " + position + " delta: " + delta; }
     }
 
