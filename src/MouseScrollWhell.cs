@@ -24,7 +24,11 @@ public class MouseScrollWhell : MonoBehaviour {
 		}
 		//得到缩放值
 		Vector3 v3 = transform.localScale;
-		// There is no lower limit, so repeated zooming out can drive the scale to zero or below.
+		// Zooming out stops at the last step above zero (half a step leaves room for rounding), as
+		// zero or below would hide or mirror the object.
+		if (Mathf.Min(v3.x, v3.y, v3.z) + scale < scaleOffset / 2) {
+			return;
+		}
 		Vector3 vector = new Vector3(v3.x+scale,v3.y+scale,v3.z+scale);
 		//给当前对象赋值
 		transform.localScale = vector;

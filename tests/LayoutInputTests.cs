@@ -150,6 +150,8 @@ public class LayoutInputTests : SceneTest
         Input.axes["Mouse ScrollWheel"] = -0.5f;
         Host.Frame();
         Assert.Equal("(1.0, 1.0, 1.0)", go.transform.localScale.ToString());
+        for (int i = 0; i < 15; i++) { Input.axes["Mouse ScrollWheel"] = -1; Host.Frame(); }
+        Assert.Equal("(0.1, 0.1, 0.1)", go.transform.localScale.ToString());
     }
 
     [Fact]
