@@ -323,7 +323,9 @@ public class TweenManager : MonoBehaviour
     }
     public void FadeWithCall(GameObject obj,float opacity,float dt,LuaFunction fun)
     {
-        // Fades the Image's material rather than the Image color.
+        // Fades the Image's material rather than the Image color: a copy of it, so that the images
+        // sharing the material (the default UI one, say) keep theirs.
+        ((Image)obj.GetComponent<Image>()).material = Instantiate(((Image)obj.GetComponent<Image>()).material);
         Tweener tween = ((Image)obj.GetComponent<Image>()).material.DOFade(opacity, dt).SetUpdate(true);
         tween.onComplete = () => {
             // fun runs before the object is deactivated, so it still sees the object active.

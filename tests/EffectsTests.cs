@@ -93,12 +93,13 @@ public class EffectsTests : SceneTest
     public void FadeWithCallHidesAfterItsCallback()
     {
         Tweens();
-        GameObject go = At(0, 0);
-        Material m = go.GetComponent<Image>().material;
+        GameObject go = At(0, 0), other = At(0, 0);
         var seen = new List<bool>();
         API.tweenMgr.FadeWithCall(go, 0.2f, 1, new LuaFunction(a => seen.Add(((GameObject)a[0]).activeSelf)));
+        Material m = go.GetComponent<Image>().material;
         Host.Run(0.5f, 0.25f);
         Assert.InRange(m.color.a, 0.21f, 0.99f);
+        Assert.Equal(Color.white, other.GetComponent<Image>().material.color);
         Assert.True(go.activeSelf);
         Host.Run(1, 0.25f);
         Assert.Equal(new[] { true }, seen);
