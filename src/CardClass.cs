@@ -47,10 +47,7 @@ public class CardClass : MonoBehaviour {
         {
             image = GetComponent<Image>();
         }
-        else
-        {
-            image.sprite = CardB;
-        }
+        image.sprite = CardB;
     }
 
     public void ToFront()
@@ -94,10 +91,7 @@ public class CardClass : MonoBehaviour {
             {
                 image = GetComponent<Image>();
             }
-            else
-            {
-                image.sprite = toSprite;
-            }
+            image.sprite = toSprite;
 
             rotateEnd();
         };

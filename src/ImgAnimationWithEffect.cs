@@ -43,12 +43,14 @@ public class ImgAnimationWithEffect : MonoBehaviour {
 		PlayCompleteCallFunc = call;
 		gameObject.SetActive(true);
 		index = 0;
+		hasLoopTime = 0;
 		isEnd = false;
 	}
 
 	public void play(){
 		gameObject.SetActive(true);
 		index = 0;
+		hasLoopTime = 0;
 		isEnd = false;
 	}
 
