@@ -163,8 +163,9 @@ public class HorseRacingHorseBehaviour : MonoBehaviour {
     NeedToDeltaTime = MRDeltaTime + eachAddSpeed * addSpeed;
     NeedToDeltaTime = Mathf.Min(NeedToDeltaTime, 0.07f);
     NeedToDeltaTime = Mathf.Max(NeedToDeltaTime, 0.038f);
-    // Pitch is the interval ratio, clamped to 0.5 to 1.5; e.g. 0.038 / 0.05 gives 0.76.
-    needToPitch = NeedToDeltaTime / MRDeltaTime;
+    // Pitch is the inverse interval ratio, so a faster horse sounds faster, clamped to 0.5 to
+    // 1.5; e.g. 0.05 / 0.038 gives about 1.32.
+    needToPitch = MRDeltaTime / NeedToDeltaTime;
     needToPitch = Mathf.Min(needToPitch, 1.5f);
     needToPitch = Mathf.Max(needToPitch, 0.5f);
   }

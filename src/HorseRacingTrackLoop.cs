@@ -146,7 +146,7 @@ public class HorseRacingTrackLoop : MonoBehaviour {
 			// From three pieces before TrackMaxStage onward, the end piece goes into the chain in
 			// place of a link piece, and prepareEnd stops that happening a second time.
 			if (TrackStage >= TrackMaxStage-3 && !prepareEnd) {
-				TrackEnd.transform.localPosition = new Vector3 (nextTrack.transform.localPosition.x + nextTrack.GetComponent<RectTransform>().rect.width / 2 + linkTrack.GetComponent<RectTransform>().rect.width / 2, 0, 0);
+				TrackEnd.transform.localPosition = new Vector3 (nextTrack.transform.localPosition.x + nextTrack.GetComponent<RectTransform>().rect.width / 2 + trackEnd_width / 2, 0, 0);
 				SetEnd ();
 			} else {
 				linkTrack.transform.localPosition = new Vector3(nextTrack.transform.localPosition.x + nextTrack.GetComponent<RectTransform> ().rect.width / 2 + linkTrack.GetComponent<RectTransform> ().rect.width / 2, 0, 0);
