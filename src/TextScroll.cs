@@ -22,7 +22,7 @@ public class TextScroll : MonoBehaviour
     void ScrollValue()
     {
         // scrollspeed is in normalized units per second, so 0.1 crosses the whole width in 10
-        // seconds.
-        rect.horizontalNormalizedPosition = rect.horizontalNormalizedPosition + scrollspeed * Time.deltaTime;
+        // seconds; past the end the position wraps back to the start.
+        rect.horizontalNormalizedPosition = (rect.horizontalNormalizedPosition + scrollspeed * Time.deltaTime) % 1f;
     }
 }

@@ -122,7 +122,7 @@ public class UserDataMgr
 
     /// <summary>
     /// FileMode.Create truncates the file, so each call rewrites the whole dictionary. Any
-    /// exception returns false.
+    /// exception is logged and returns false.
     /// </summary>
     public bool SaveData()
     {
@@ -143,8 +143,9 @@ public class UserDataMgr
             }
             return true;
         }
-        catch (Exception)
+        catch (Exception e)
         {
+            Debug.LogError("User Data Error: Save Failed " + e.Message);
             return false;
         }
     }
