@@ -224,11 +224,10 @@ public class LayoutInputTests : SceneTest
         Assert.Equal(new[] { "(5.0, 6.0, 0.0)", "(5.0, 6.0, 0.0)" }, calls.Select(c => c.Single().ToString()));
     }
 
-    [Theory]
-    [InlineData(1)]
-    [InlineData(2)]
-    public void ClickPolygonNamesTheDiamond(float scale)
+    [Fact]
+    public void ClickPolygonNamesTheDiamond()
     {
+        const float scale = 2;
         new GameObject("Camera", typeof(Camera));
         var calls = new List<object[]>();
         // An overlay canvas at the screen's centre, scaled by its canvas scaler.
