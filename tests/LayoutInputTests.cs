@@ -150,6 +150,8 @@ public class LayoutInputTests : SceneTest
         Input.axes["Mouse ScrollWheel"] = -0.5f;
         Host.Frame();
         Assert.Equal("(1.0, 1.0, 1.0)", go.transform.localScale.ToString());
+        for (int i = 0; i < 15; i++) { Input.axes["Mouse ScrollWheel"] = -1; Host.Frame(); }
+        Assert.Equal("(0.1, 0.1, 0.1)", go.transform.localScale.ToString());
     }
 
     [Fact]
@@ -225,9 +227,15 @@ public class LayoutInputTests : SceneTest
     [Fact]
     public void ClickPolygonNamesTheDiamond()
     {
+        const float scale = 2;
         new GameObject("Camera", typeof(Camera));
         var calls = new List<object[]>();
+        // An overlay canvas at the screen's centre, scaled by its canvas scaler.
+        GameObject canvas = new GameObject("Canvas");
+        canvas.transform.position = new Vector3(640, 360, 0);
+        canvas.transform.localScale = new Vector3(scale, scale, 1);
         GameObject board = new GameObject("Board");
+        board.transform.SetParent(canvas.transform, false);
         board.AddComponent<ClickPolygon>().ClickCallFunc = Rec(calls);
         for (int i = 0; i < 9; i++)
         {
@@ -238,7 +246,7 @@ public class LayoutInputTests : SceneTest
         }
         Host.Frame();
         foreach (Vector2 p in new[] { new Vector2(0, -50), new Vector2(50, -25), new Vector2(25, -12.5f), new Vector2(40, 20), new Vector2(1000, 1000) })
-            Host.Click(board, p);
+            Host.Click(board, new Vector2(640, 360) + p * scale);
         Assert.Equal(new[] { "BtnRange4", "BtnRange1", "BtnRange0" }, calls.Select(c => (string)c.Single()));
     }
 
