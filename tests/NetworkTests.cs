@@ -21,8 +21,8 @@ public class NetworkTests : SceneTest, IDisposable
     public NetworkTests()
     {
         server.Received += s => { lock (got) got.Append(s); };
-        GameClientMgr.IP = ChatClientMgr.IP = ClientSocket.IP = "127.0.0.1";
-        GameClientMgr.PORT = ChatClientMgr.PORT = ClientSocket.Port = server.Port;
+        GameClientMgr.IP = ChatClientMgr.IP = ChatScoketMgr.IP = ClientSocket.IP = "127.0.0.1";
+        GameClientMgr.PORT = ChatClientMgr.PORT = ChatScoketMgr.PORT = ClientSocket.Port = server.Port;
     }
 
     public void Dispose() { server.Dispose(); }
@@ -254,6 +254,41 @@ public class NetworkTests : SceneTest, IDisposable
     }
 
     [Fact]
+    public void RelinkWhileConnectedKeepsTheNewConnectionAndCountsItsMessagesAfresh()
+    {
+        GameClientMgr game = Link<GameClientMgr>();
+        ChatScoketMgr chat = Link<ChatScoketMgr>();
+        ChatClientMgr client = Link<ChatClientMgr>();
+        server.Send("a;");
+        Assert.True(Until(() => Calls.Length == 3));
+        // The old sockets' reads are still pending when LinkServer closes them.
+        game.LinkServer();
+        chat.LinkServer();
+        client.LinkServer();
+        Thread.Sleep(300);
+        Assert.True(game.Connected() && chat.Connected() && client.Connected());
+        server.Send("b;");
+        Assert.True(Until(() => Calls.Length == 6));
+        Assert.Equal(new[] { "msg 0,b", "msg 0,b", "msg 1,a;|b;" }, Calls.Skip(3).OrderBy(c => c));
+    }
+
+    [Fact]
+    public void ACharacterOrSpacesOnAReadBoundaryArriveAsSent()
+    {
+        GameClientMgr game = Link<GameClientMgr>();
+        ChatScoketMgr chat = Link<ChatScoketMgr>();
+        ChatClientMgr client = Link<ChatClientMgr>();
+        // Reads take 1024 bytes: 你 spans bytes 1023-1025, the spaces are bytes 2047 and 2048.
+        string text = "{\"m\":\"" + new string('x', 1017) + "你" + new string('y', 1021) + "  z\"}";
+        server.Send(text + ";");
+        Assert.True(Until(() => game.GetMsgList().Count == 1 && chat.GetMsgList().Count == 1
+            && string.Concat(client.GetMsgList()).EndsWith(";")));
+        Assert.Equal(text, game.GetMsgList()[0]);
+        Assert.Equal(text, chat.GetMsgList()[0]);
+        Assert.Equal(text + ";", string.Concat(client.GetMsgList()));
+    }
+
+    [Fact]
     public void SendMsgAfterTheServerClosedCallsDisconnectCallBack()
     {
         GameClientMgr game = Link<GameClientMgr>();
@@ -270,15 +305,22 @@ public class NetworkTests : SceneTest, IDisposable
     {
         GameClientMgr game = Link<GameClientMgr>();
         ChatClientMgr chat = Link<ChatClientMgr>();
+        ChatScoketMgr socket = Link<ChatScoketMgr>();
         server.Send("a;");
-        Assert.True(Until(() => Calls.Length == 2));
+        Assert.True(Until(() => Calls.Length == 3));
+        int logged = UnityEngine.Debug.lines.Count;
         game.Close();
         chat.Close();
+        socket.Close();
         Assert.Empty(game.GetMsgList());
         Assert.Empty(chat.GetMsgList());
-        Assert.Equal(0, game.MsgCount + chat.MsgCount);
+        Assert.Empty(socket.GetMsgList());
+        Assert.Equal(0, game.MsgCount + chat.MsgCount + socket.MsgCount);
         Assert.True(Until(() => server.ClientCount == 0));
+        Thread.Sleep(200);
         Host.Run(0.5f);
-        Assert.Equal(2, Calls.Length);
+        Assert.Equal(3, Calls.Length);
+        // The reads that Close ended report no exception.
+        lock (UnityEngine.Debug.lines) Assert.DoesNotContain(UnityEngine.Debug.lines.Skip(logged), l => l.StartsWith("Exception"));
     }
 }

@@ -20,6 +20,8 @@ namespace TeltaBex
         private Socket m_Socket;
         private byte[] readBuff = new byte[1024];
         private List<string> receiveList = new List<string>();
+        // Keeps the bytes of a character split between two reads until the next read.
+        private Decoder decoder = Encoding.UTF8.GetDecoder();
 
         private string receiveString;
 
@@ -121,21 +123,27 @@ namespace TeltaBex
             }
             // Messages are appended on the socket thread; the callback gets the old count, so with
             // 2 seen and 5 present it gets 2 and entries 2 to 4 are new.
-            if (MsgCount != receiveList.Count)
+            lock (receiveList)
             {
-                int last = MsgCount;
-                MsgCount = receiveList.Count;
-                if (luaCallBack != null)
+                if (MsgCount != receiveList.Count)
                 {
-                    luaCallBack.call(last, receiveList);
+                    int last = MsgCount;
+                    MsgCount = receiveList.Count;
+                    if (luaCallBack != null)
+                    {
+                        luaCallBack.call(last, receiveList);
+                    }
                 }
             }
         }
 
         public void CleanMsgList()
         {
-            MsgCount = 0;
-            receiveList.Clear();
+            lock (receiveList)
+            {
+                MsgCount = 0;
+                receiveList.Clear();
+            }
         }
 
         public List<string> GetMsgList()
@@ -171,34 +179,44 @@ namespace TeltaBex
         }
         void ReceiveCallBack(IAsyncResult ar)
         {
+            // The socket this read was started on; LinkServer may have put a new one in m_Socket.
+            Socket socket = (Socket)ar.AsyncState;
             try
             {
                 // Runs on a socket thread, not the Unity main thread; a count of zero means the
                 // server closed the stream.
-                int count = m_Socket.EndReceive(ar);
+                int count = socket.EndReceive(ar);
                 if (count <= 0)
                 {
-                    m_Socket.Close();
+                    socket.Close();
                     isReceive = true;
                     return;
                 }
                 // Each read becomes one list entry as is, with no framing, so a message split
-                // across two reads arrives as two entries.
-                receiveString = System.Text.Encoding.UTF8.GetString(readBuff, 0, count);
-                receiveList.Add(receiveString);
+                // across two reads arrives as two entries; a character split between them goes
+                // whole into the second.
+                char[] chars = new char[decoder.GetCharCount(readBuff, 0, count)];
+                decoder.GetChars(readBuff, 0, count, chars, 0);
+                receiveString = new string(chars);
+                lock (receiveList)
+                {
+                    receiveList.Add(receiveString);
+                }
                 isReceive = true;
                 // The receive is re-armed only after a successful read, so one failure ends
                 // receiving for this socket.
-                m_Socket.BeginReceive(readBuff, 0, 1024, 0, ReceiveCallBack, null);
+                socket.BeginReceive(readBuff, 0, 1024, 0, ReceiveCallBack, socket);
 
             }
-            catch (System.Exception)
+            catch (System.Exception ex)
             {
-                receiveString = m_Socket.LocalEndPoint + "聊天服务器断开连接";
+                // Also reached when Close or LinkServer closed the socket under the read: a closed
+                // socket has no end point, so the log names the error, and nothing is rethrown on
+                // this socket thread.
+                receiveString = ex.Message + "聊天服务器断开连接";
                 Debug.Log(receiveString);
-                m_Socket.Close();
+                socket.Close();
                 isReceive = true;
-                throw;
             }
         }
 
@@ -209,11 +227,12 @@ namespace TeltaBex
                 m_Socket.Close();
                 m_Socket = null;
             }
+            decoder.Reset();
             m_Socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
             // Connect blocks the caller until the server answers or the attempt fails, and a
             // failure throws here.
             m_Socket.Connect(IP, PORT);
-            m_Socket.BeginReceive(readBuff, 0, 1024, 0, ReceiveCallBack, null);
+            m_Socket.BeginReceive(readBuff, 0, 1024, 0, ReceiveCallBack, m_Socket);
             checkDisconnect = true;
             checkTime = DateTime.Now;
         }

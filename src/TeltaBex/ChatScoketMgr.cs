@@ -34,6 +34,9 @@ namespace TeltaBex
 
         private List<string> receiveList = new List<string>();
         private string waitSendMsg=string.Empty;
+        private readonly object waitSendLock = new object();
+        // Keeps the bytes of a character split between two reads until the next read.
+        private Decoder decoder = Encoding.UTF8.GetDecoder();
 
         private bool isReceive;
         private bool checkDisconnect;
@@ -69,8 +72,11 @@ namespace TeltaBex
             try
             {
                 string msgStr = (string)msg;
-                msgStr += waitSendMsg;
-                waitSendMsg = string.Empty;
+                lock (waitSendLock)
+                {
+                    msgStr += waitSendMsg;
+                    waitSendMsg = string.Empty;
+                }
                 byte[] bytes = System.Text.Encoding.UTF8.GetBytes(msgStr);
                 m_Socket.BeginSend(bytes, 0, bytes.Length, SocketFlags.None, null, m_Socket);
             }
@@ -148,27 +154,34 @@ namespace TeltaBex
                 SendMsg("{\"type\" : \"heart\"};");
             }
 
-            if (MsgCount != receiveList.Count)
+            lock (receiveList)
             {
-                // Index of the first new message. Example: MsgCount 2 and list count 5 dispatches
-                // entries 2 to 4.
-                int msgIndex = MsgCount;
-                MsgCount = receiveList.Count;
-                if (chatMsgMgr != null)
+                if (MsgCount != receiveList.Count)
                 {
-                    chatMsgMgr.SocketCallBack(msgIndex,receiveList);
-                }
-                if (luaCallBack != null)
-                {
-                    luaCallBack.call(msgIndex,receiveList);
+                    // Index of the first new message. Example: MsgCount 2 and list count 5 dispatches
+                    // entries 2 to 4.
+                    int msgIndex = MsgCount;
+                    MsgCount = receiveList.Count;
+                    if (chatMsgMgr != null)
+                    {
+                        chatMsgMgr.SocketCallBack(msgIndex,receiveList);
+                    }
+                    if (luaCallBack != null)
+                    {
+                        luaCallBack.call(msgIndex,receiveList);
+                    }
                 }
             }
             if (waitSendMsg.Length > 0 && m_Socket != null)
             {
                 try
                 {
-                    byte[] bytes = System.Text.Encoding.UTF8.GetBytes(waitSendMsg);
-                    waitSendMsg = string.Empty;
+                    byte[] bytes;
+                    lock (waitSendLock)
+                    {
+                        bytes = System.Text.Encoding.UTF8.GetBytes(waitSendMsg);
+                        waitSendMsg = string.Empty;
+                    }
                     m_Socket.BeginSend(bytes, 0, bytes.Length, SocketFlags.None, null, m_Socket);
                 }
                 catch (System.Exception)
@@ -180,8 +193,11 @@ namespace TeltaBex
 
         public void CleanMsgList()
         {
-            MsgCount = 0;
-            receiveList.Clear();
+            lock (receiveList)
+            {
+                MsgCount = 0;
+                receiveList.Clear();
+            }
         }
 
         public List<string> GetMsgList()
@@ -213,7 +229,10 @@ namespace TeltaBex
                 // SendThread instead of getting their own thread.
                 if (msg.Contains("{\"type\":4,"))
                 {
-                    waitSendMsg += msg;
+                    lock (waitSendLock)
+                    {
+                        waitSendMsg += msg;
+                    }
                 }
                 else
                 {
@@ -236,9 +255,11 @@ namespace TeltaBex
         /// <param name="recvCount"></param>
         public void DoReceiveBuffer(int recvCount)
         {
-            // Trim removes whitespace at chunk edges. A multi-byte UTF-8 character split between
-            // reads decodes wrongly.
-            string tempString = System.Text.Encoding.UTF8.GetString(readBuff, 0, recvCount).Trim();
+            // The decoder joins a multi-byte UTF-8 character split between reads; the text is
+            // kept as sent, whitespace included.
+            char[] chars = new char[decoder.GetCharCount(readBuff, 0, recvCount)];
+            decoder.GetChars(readBuff, 0, recvCount, chars, 0);
+            string tempString = new string(chars);
             receiveBuffer += tempString;
             parseBuffer();
         }
@@ -254,7 +275,10 @@ namespace TeltaBex
             {
                 string oneMessage = receiveBuffer.Substring(0, semicolonIndex);
                 receiveBuffer = receiveBuffer.Substring(semicolonIndex + 1);
-                receiveList.Add(oneMessage);
+                lock (receiveList)
+                {
+                    receiveList.Add(oneMessage);
+                }
                 parseBuffer();
             }
         }
@@ -265,17 +289,19 @@ namespace TeltaBex
         /// <param name="ar"></param>
         private void ReceiveCallBack(System.IAsyncResult ar)
         {
+            // The socket this read was started on; LinkServer may have put a new one in m_Socket.
+            Socket socket = (Socket)ar.AsyncState;
             try
             {
                 //EndReceive一定要调用
                 //返回的就是接收到的字节数
                 //如果返回0，代表服务端主动断开连接了
-                int count = m_Socket.EndReceive(ar);
+                int count = socket.EndReceive(ar);
                 // Zero bytes means the server closed the connection. Update's periodic check then
                 // sees it as disconnected.
                 if (count <= 0)
                 {
-                    m_Socket.Close();
+                    socket.Close();
                     isReceive = true;
                 }
                 else
@@ -285,17 +311,19 @@ namespace TeltaBex
                     DoReceiveBuffer(count);
                     isReceive = true;
                     //继续接收服务端发来的消息 递归
-                    m_Socket.BeginReceive(readBuff, 0, 1024, SocketFlags.None, ReceiveCallBack, null);
+                    socket.BeginReceive(readBuff, 0, 1024, SocketFlags.None, ReceiveCallBack, socket);
                 }
 
             }
-            catch (System.Exception)
+            catch (System.Exception ex)
             {
-                receiveString = m_Socket.LocalEndPoint.ToString() + "聊天服务器断开连接";
+                // Also reached when Close or LinkServer closed the socket under the read: a closed
+                // socket has no end point, so the log names the error, and nothing is rethrown on
+                // this socket thread.
+                receiveString = ex.Message + "聊天服务器断开连接";
                 UnityEngine.Debug.Log(receiveString);
-                m_Socket.Close();
+                socket.Close();
                 isReceive = true;
-                throw;
             }
         }
 
@@ -311,12 +339,12 @@ namespace TeltaBex
             }
             waitSendMsg = string.Empty;
             receiveBuffer = string.Empty;
-            MsgCount = 0;
-            receiveList.Clear();
+            decoder.Reset();
+            CleanMsgList();
             m_Socket = new System.Net.Sockets.Socket(System.Net.Sockets.AddressFamily.InterNetwork, System.Net.Sockets.SocketType.Stream, System.Net.Sockets.ProtocolType.Tcp);
             m_Socket.Connect(IP, PORT);
 
-            m_Socket.BeginReceive(readBuff, 0, 1024, SocketFlags.None, ReceiveCallBack, null);
+            m_Socket.BeginReceive(readBuff, 0, 1024, SocketFlags.None, ReceiveCallBack, m_Socket);
 
             // Heartbeat and connection checks start only after a connect succeeds.
             checkDisconnect = true;

@@ -37,6 +37,9 @@ namespace TeltaBex
         public LuaFunction disconnectCallBack;
 
         private string waitSendMsg = string.Empty;
+        private readonly object waitSendLock = new object();
+        // Keeps the bytes of a character split between two reads until the next read.
+        private Decoder decoder = Encoding.UTF8.GetDecoder();
 
         public void setIP(string ip, int port)
         {
@@ -66,8 +69,11 @@ namespace TeltaBex
             try
             {
                 string msgStr = (string)msg;
-                msgStr += waitSendMsg;
-                waitSendMsg = string.Empty;
+                lock (waitSendLock)
+                {
+                    msgStr += waitSendMsg;
+                    waitSendMsg = string.Empty;
+                }
                 byte[] buff = System.Text.Encoding.UTF8.GetBytes(msgStr);
                 m_Socket.BeginSend(buff, 0, buff.Length, SocketFlags.None, null, m_Socket);
             }
@@ -132,13 +138,16 @@ namespace TeltaBex
                 // protocol splits on.
                 SendMsg("{\"type\" : \"heart\"};");
             }
-            if (MsgCount != receiveList.Count)
+            lock (receiveList)
             {
-                int last = MsgCount;
-                MsgCount = receiveList.Count;
-                if (luaCallBack != null)
+                if (MsgCount != receiveList.Count)
                 {
-                    luaCallBack.call(last, receiveList);
+                    int last = MsgCount;
+                    MsgCount = receiveList.Count;
+                    if (luaCallBack != null)
+                    {
+                        luaCallBack.call(last, receiveList);
+                    }
                 }
             }
             // Flushes batched reward messages once per frame, so many calls within one frame leave
@@ -147,8 +156,12 @@ namespace TeltaBex
             {
                 try
                 {
-                    byte[] buff = System.Text.Encoding.UTF8.GetBytes(waitSendMsg);
-                    waitSendMsg = string.Empty;
+                    byte[] buff;
+                    lock (waitSendLock)
+                    {
+                        buff = System.Text.Encoding.UTF8.GetBytes(waitSendMsg);
+                        waitSendMsg = string.Empty;
+                    }
                     m_Socket.BeginSend(buff, 0, buff.Length, SocketFlags.None, null, m_Socket);
                 }
                 catch (Exception)
@@ -161,8 +174,11 @@ namespace TeltaBex
 
         public void CleanMsgList()
         {
-            MsgCount = 0;
-            receiveList.Clear();
+            lock (receiveList)
+            {
+                MsgCount = 0;
+                receiveList.Clear();
+            }
         }
 
         public List<string> GetMsgList()
@@ -190,7 +206,10 @@ namespace TeltaBex
                 if (msg.Contains("{\"type\":4,"))
                 {
                     //高频发送的挂机奖励唤醒消息,延迟发送
-                    waitSendMsg += msg;
+                    lock (waitSendLock)
+                    {
+                        waitSendMsg += msg;
+                    }
                 }
                 else
                 {
@@ -209,9 +228,11 @@ namespace TeltaBex
 
         public void DoReceiveBuffer(int recvCount)
         {
-            // Bytes are decoded per read, so a multibyte UTF-8 character split across two reads
-            // decodes wrongly; Trim also strips whitespace at chunk edges.
-            string newData = System.Text.Encoding.UTF8.GetString(readBuff, 0, recvCount).Trim();
+            // The decoder joins a multibyte UTF-8 character split across two reads; the text is
+            // kept as sent, whitespace included.
+            char[] chars = new char[decoder.GetCharCount(readBuff, 0, recvCount)];
+            decoder.GetChars(readBuff, 0, recvCount, chars, 0);
+            string newData = new string(chars);
             receiveBuffer += newData;
             parseBuffer();
         }
@@ -227,7 +248,10 @@ namespace TeltaBex
             {
                 string popStr = receiveBuffer.Substring(0, seekIndex);
                 receiveBuffer = receiveBuffer.Substring(seekIndex + 1);
-                receiveList.Add(popStr);
+                lock (receiveList)
+                {
+                    receiveList.Add(popStr);
+                }
                 parseBuffer();
             }
         }
@@ -235,28 +259,32 @@ namespace TeltaBex
 
         void ReceiveCallBack(IAsyncResult ar)
         {
+            // The socket this read was started on; LinkServer may have put a new one in m_Socket.
+            Socket socket = (Socket)ar.AsyncState;
             try
             {
-                int count = m_Socket.EndReceive(ar);
+                int count = socket.EndReceive(ar);
                 if (count <= 0)
                 {
-                    m_Socket.Close();
+                    socket.Close();
                     isReceive = true;
                     return;
                 }
                 DoReceiveBuffer(count);
                 isReceive = true;
                 // Only 1024 of the 4096-byte buffer are used per read.
-                m_Socket.BeginReceive(readBuff, 0, 1024, 0, ReceiveCallBack, null);
+                socket.BeginReceive(readBuff, 0, 1024, 0, ReceiveCallBack, socket);
 
             }
-            catch (System.Exception)
+            catch (System.Exception ex)
             {
-                receiveString = m_Socket.LocalEndPoint + "游戏服务器断开连接";
+                // Also reached when Close or LinkServer closed the socket under the read: a closed
+                // socket has no end point, so the log names the error, and nothing is rethrown on
+                // this socket thread.
+                receiveString = ex.Message + "游戏服务器断开连接";
                 Debug.Log(receiveString);
-                m_Socket.Close();
+                socket.Close();
                 isReceive = true;
-                throw;
             }
         }
 
@@ -271,11 +299,11 @@ namespace TeltaBex
             // previous connection leaks into the new one.
             waitSendMsg = string.Empty;
             receiveBuffer = string.Empty;
-            MsgCount = 0;
-            receiveList.Clear();
+            decoder.Reset();
+            CleanMsgList();
             m_Socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
             m_Socket.Connect(IP, PORT);
-            m_Socket.BeginReceive(readBuff, 0, 1024, 0, ReceiveCallBack, null);
+            m_Socket.BeginReceive(readBuff, 0, 1024, 0, ReceiveCallBack, m_Socket);
             checkDisconnect = true;
             checkTime = DateTime.Now;
         }
