@@ -53,7 +53,7 @@ public class ChatMsgMgr : MonoBehaviour
             
         };
         
-        string dataJson = JsonMapper.ToJson(data);
+        string dataJson = JsonMapper.ToJson(data) + ";";
         chatSocketMgr.SendMsg(dataJson);
     }
     
@@ -90,9 +90,9 @@ public class ChatMsgMgr : MonoBehaviour
         {
             #region 是否需要显示弹窗
 
-            // The substring test on the raw text avoids indexing a missing "msg" key. An "autoDel"
-            // anywhere in the text picks the gray prompt.
-            if (msg.IndexOf("msg") != -1 && data["msg"].ToString().Length > 0)
+            // Only a message with a "msg" key shows a prompt. An "autoDel" anywhere in the text picks
+            // the gray prompt.
+            if (data.ContainsKey("msg") && data["msg"].ToString().Length > 0)
             {
                 if (msg.IndexOf("autoDel") != -1)
                 {
@@ -140,7 +140,7 @@ public class ChatMsgMgr : MonoBehaviour
                     Debug.Log(msg);
                     // flag "1" marks a reply to the new-friend search. Any other value falls
                     // through to the general search.
-                    if (data["flag"] != null && ((string) data["flag"]).Length > 0)
+                    if (data.ContainsKey("flag") && data["flag"] != null && ((string) data["flag"]).Length > 0)
                     {
                         if (int.Parse((string) data["flag"]) == 1)
                         {

@@ -47,7 +47,7 @@ public class ChatSceneTests : SceneTest, IDisposable
     public void C1_LoginReachesServerMakesDatabaseAndLogsInAgainAfterDrop()
     {
         Login(server.Port);
-        const string login = "{\"type\":2,\"phone\":\"138\",\"seesion\":\"s1\"}";
+        const string login = "{\"type\":2,\"phone\":\"138\",\"seesion\":\"s1\"};";
         Until(() => Received() == login);
         Assert.True(File.Exists(API.AssetRoot + "gd.db"));
         main.db.ExecuteQuery("SELECT ChatIndex, Sender, Receiver, Msg, MsgTime, MsgType FROM rec_chats");
@@ -106,13 +106,16 @@ public class ChatSceneTests : SceneTest, IDisposable
     }
 
     [Fact]
-    public void C2_MsgShowsPromptOrFadingGrayPromptAndUnknownTypeIsOnlyLogged()
+    public void C2_MsgShowsPromptOrFadingGrayPrompt_TextSayingMsgAndSearchWithoutFlagRouted_UnknownTypeOnlyLogged()
     {
         Login(server.Port);
         Until(() => server.ClientCount == 1);
-        server.Send("{\"type\":3,\"msg\":\"hello\"};{\"type\":1,\"msg\":\"bye\",\"autoDel\":1};{\"type\":99};");
+        server.Send("{\"type\":3,\"msg\":\"hello\"};{\"type\":1,\"msg\":\"bye\",\"autoDel\":1};{\"type\":12,\"gold\":\"7\",\"note\":\"msg\"};" +
+            "{\"type\":6,\"UserID\":\"3005\",\"Name\":\"Eve\",\"Img\":\"\"};{\"type\":99};");
         Until(() => Logged("{\"type\":99}"));
         Assert.True(Logged("Chat-->未知类型"));
+        Assert.Equal(new object[] { 7L }, lua);
+        Assert.Equal("Eve", main.HWRecent.FriendListContent.transform.Find("3005/Text_NickName").GetComponent<Text>().text);
         Assert.Equal("hello", TextAt("HWChatPrompt(Clone)/Bg/Frame/Text"));
         Assert.Equal("bye", TextAt("HWChatGrayPrompt(Clone)/Frame/Text"));
 

@@ -36,7 +36,7 @@ public class ChatSocialTests : SceneTest, IDisposable
         box.GiftChatCallBack = new LuaFunction(a => gifts.Add(a));
         Host.Frame();
         chat.GetComponent<ChatMsgMgr>().InitInfoAndLogin(1001, "", "138", "s1", "127.0.0.1", server.Port);
-        Until(() => Sent().EndsWith("}"));
+        Until(() => Sent().EndsWith("};"));
         lock (received) received.Clear();
     }
 
