@@ -62,7 +62,7 @@ public class HWInvites : MonoBehaviour {
 				HWChatTool.SetText(GO, TextChatPath, node["InviteMsg"].ToString());
 				GameObjectInfo GOI = GO.GetComponent<GameObjectInfo>();
 				GOI.SetGoInfo("ByInvite", node["ByInvite"].ToString());
-				GOI.SetGoInfo("ImgUrl", node["ImgUrl"].ToString());
+				GOI.SetGoInfo("ImgUrl", node["ImgUrl"]!=null ? node["ImgUrl"].ToString() : string.Empty);
 				GOI.SetGoInfo("NickName", node["NickName"].ToString());
 				GOI.SetGoInfo("InviteMsg", node["InviteMsg"].ToString());
 				GOI.SetGoInfo("IsRead", node["IsRead"].ToString());
@@ -102,7 +102,7 @@ public class HWInvites : MonoBehaviour {
 			GestureEvent.Get(BtnCheck).onClick = OpenApplyInvite;
 			GameObjectInfo GOI = BtnCheck.GetComponent<GameObjectInfo>();
 			GOI.SetGoInfo("ByInvite", user["ByInvite"].ToString());
-			GOI.SetGoInfo("ImgUrl", user["ImgUrl"].ToString());
+			GOI.SetGoInfo("ImgUrl", user["ImgUrl"]!=null ? user["ImgUrl"].ToString() : string.Empty);
 			GOI.SetGoInfo("NickName", user["NickName"].ToString());
 			GOI.SetGoInfo("InviteMsg", user["InviteMsg"].ToString());
 			// A newly received invitation is always marked unread.
@@ -158,11 +158,14 @@ public class HWInvites : MonoBehaviour {
 		var contract = new { Type = ChatDataConfig.MSG_REQ_TYPE.accept_invite, Oper =-1,ByInvite =go.name};
 		HWChatTool.HWChatMain.SendMsg(contract);
 		Destroy(go.transform.parent.parent.parent.gameObject);
-		// Throws KeyNotFoundException if the name is not a key in InviteListDic, for example when
-		// the list has not been rebuilt yet.
-		GameObject GO = InviteListDic[go.name];
-		GameObjectInfo GOI = GO.GetComponent<GameObjectInfo>();
-		GOI.SetGoInfo("IsRead", "1");
-		HWChatTool.SetVisable(GO, TextHasReadPath, true);
+		// The name is not a key in InviteListDic while a refresh is awaiting its reply; the rebuilt
+		// list then shows the row as the server has it.
+		GameObject GO;
+		if(InviteListDic.TryGetValue(go.name, out GO))
+		{
+			GameObjectInfo GOI = GO.GetComponent<GameObjectInfo>();
+			GOI.SetGoInfo("IsRead", "1");
+			HWChatTool.SetVisable(GO, TextHasReadPath, true);
+		}
 	}
 }

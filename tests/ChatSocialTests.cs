@@ -127,7 +127,7 @@ public class ChatSocialTests : SceneTest, IDisposable
         Assert.Equal(new[] { "Bob", "from Bob" }, new[] { Text(row, "Text_Nickname"), Text(row, "Text_Chat") });
         Assert.True(Shown(row, "Text_HasRead"));
 
-        Reply("{\"type\":19,\"ByInvite\":\"3004\",\"ImgUrl\":\"\",\"NickName\":\"Cat\",\"InviteMsg\":\"add me\"}", () => Go("HWChat_InvitePrompt(Clone)") != null);
+        Reply("{\"type\":19,\"ByInvite\":\"3004\",\"ImgUrl\":null,\"NickName\":\"Cat\",\"InviteMsg\":\"add me\"}", () => Go("HWChat_InvitePrompt(Clone)") != null);
         Sends("{\"Type\":20};", 2);
         GameObject prompt = Go("HWChat_InvitePrompt(Clone)");
         Assert.Equal("add me", Text(prompt, "Frame/Text_Tip"));
@@ -152,7 +152,7 @@ public class ChatSocialTests : SceneTest, IDisposable
         Click("HWChat/Btn_Chat");
         Click("HWChat/Panel_Chat/MainPanel/Btn_MainGetNewApply");
         Reply("{\"type\":20,\"users\":[" + Invite("71", "3001", "A", "1") + "," + Invite("72", "3002", "B", "0") + "," +
-            Invite("73", "3003", "C", "1") + "," + Invite("74", "3004", "D", "0") + "]}", () => main.HWInvites.InviteContent.transform.childCount == 4);
+            Invite("73", "3003", "C", "1") + "," + Invite("74", "3004", "D", "0").Replace("\"\"", "null") + "]}", () => main.HWInvites.InviteContent.transform.childCount == 4);
         GameObject[] rows = Children(main.HWInvites.InviteContent);
         Assert.Equal("D B A C", string.Join(" ", rows.Select(r => Text(r, "Text_Nickname"))));
         Assert.Equal(new[] { false, false, true, true }, rows.Select(r => Shown(r, "Text_HasRead")));
