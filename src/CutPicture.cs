@@ -40,7 +40,7 @@ public class OpenFileDialog : MonoBehaviour
             Debug.Log("选择的图片地址: {0}" + ofn.file);
             WWW picW = new WWW("file://" + ofn.file);
             yield return picW;
-            if (picW != null)
+            if (picW.error == null)
             {
                 Texture2D texture = picW.texture;
                 Debug.Log("Width = " + texture.width);
@@ -57,6 +57,10 @@ public class OpenFileDialog : MonoBehaviour
 
                 WWW www = new WWW(UploadUrl, form);
                 yield return www;
+                if (www.error != null)
+                {
+                    yield break;
+                }
                 // The server's trimmed reply is the stored name, which gets a "mini_" prefix in
                 // the link sent to chat.
                 string uploadFileName = www.text.Trim();

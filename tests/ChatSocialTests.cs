@@ -361,12 +361,18 @@ public class ChatSocialTests : SceneTest, IDisposable
     }
 
     [Fact]
-    public void C10_CancelledDialogSendsNothing()
+    public void C10_CancelledDialogOrFailedUploadSendsNothing()
     {
         int uploads = 0;
         string button = PictureButton((path, body) => { uploads++; return new byte[0]; });
         SendsNothing(() => Click(button));
         Assert.Equal(0, uploads);
         lock (Debug.lines) Assert.DoesNotContain(Debug.lines, line => line.StartsWith("Exception"));
+
+        string file = Path.Combine(Host.DataFolder, "pick.png");
+        File.WriteAllBytes(file, new Texture2D(5, 7).EncodeToPNG());
+        setenv("COMDLG32_FILE", file, 1);
+        Go(button).GetComponent<OpenFileDialog>().UploadUrl = "http://127.0.0.1:" + FreePort() + "/File/chatupload";
+        SendsNothing(() => Click(button));
     }
 }
