@@ -362,7 +362,7 @@ public class MsgBoxMgr : MonoBehaviour
         }
         if ((int)data["from"] != HWChatMain.UserID)
         {
-            if (API.ChatDataMgr.HasKey(((int)data["from"]).ToString()))
+            if (!API.ChatDataMgr.HasKey(((int)data["from"]).ToString()))
             {
                 //请求用户信息
                 HWChat_ARG_UserSearch SearchData = new HWChat_ARG_UserSearch(ChatDataConfig.MSG_REQ_TYPE.search, (int)data["from"]);
@@ -523,12 +523,12 @@ public class MsgBoxMgr : MonoBehaviour
         while (reader.Read())
         {
             Dictionary<string, string> dataRecord = new Dictionary<string, string>();
-            dataRecord["ChatIndex"] = reader.GetString(reader.GetOrdinal("ChatIndex"));
-            dataRecord["Sender"] = reader.GetString(reader.GetOrdinal("Sender"));
-            dataRecord["Receiver"] = reader.GetString(reader.GetOrdinal("Receiver"));
+            dataRecord["ChatIndex"] = reader.GetInt64(reader.GetOrdinal("ChatIndex")).ToString();
+            dataRecord["Sender"] = reader.GetInt32(reader.GetOrdinal("Sender")).ToString();
+            dataRecord["Receiver"] = reader.GetInt32(reader.GetOrdinal("Receiver")).ToString();
             dataRecord["Msg"] = reader.GetString(reader.GetOrdinal("Msg"));
             dataRecord["MsgTime"] = GetCurrentTime(reader.GetDateTime(reader.GetOrdinal("MsgTime"))).ToString();
-            dataRecord["MsgType"] = reader.GetString(reader.GetOrdinal("MsgType"));
+            dataRecord["MsgType"] = reader.GetInt32(reader.GetOrdinal("MsgType")).ToString();
             readData.Add(dataRecord);
         }
         if (readData.Count != 0)

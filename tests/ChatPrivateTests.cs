@@ -53,6 +53,9 @@ public class ChatPrivateTests : SceneTest, IDisposable
 
     static string Receipt(int index) { return "{\"type\":8,\"id\":" + index + "};"; }
 
+    /// <summary>The user-info request that each shown message from a peer sends.</summary>
+    static string Search(int id) { return "{\"type\":6,\"UserID\":" + id + ",\"flag\":\"\"};"; }
+
     /// <summary>Each receipt has reached the server (each goes on its own send thread).</summary>
     Func<bool> Acked(IEnumerable<int> indexes) { return () => indexes.All(i => Sent().Contains(Receipt(i))); }
 
@@ -103,6 +106,7 @@ public class ChatPrivateTests : SceneTest, IDisposable
     public void C3_RowOpensChatSentTextReachesServerEchoAndReplyShowStoredAndAcknowledged()
     {
         Serve(Acked(new[] { 1 }), Chat(Bob, Me, 1, T0, "hello"));
+        Until(() => Times(Search(Bob)) == 1);
         Open(Bob);
         Assert.Equal("Bob(ID:2002)", main.MsgBoxMgr.TextChatNickName.text);
         Assert.Equal(new[] { "T", "<hello" }, Items());
@@ -214,6 +218,7 @@ public class ChatPrivateTests : SceneTest, IDisposable
     {
         Stored(101, 55);
         Open(Bob);
+        Until(() => Times(Search(Bob)) == 55 + 30);
         string before = Sent();
         Pull(-60);
         Thread.Sleep(200);
@@ -268,6 +273,7 @@ public class ChatPrivateTests : SceneTest, IDisposable
         Host.Click(main.BtnChat);
         InputField field = main.HWRecent.SearchInputField;
         GameObject search = Find("HWChat/Panel_Chat/MainPanel/Btn_Search");
+        Until(() => Times(Search(Bob)) + Times(Search(Carol)) == 2);
         string before = Sent();
         Host.Click(search);
         Thread.Sleep(200);
