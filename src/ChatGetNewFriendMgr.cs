@@ -193,10 +193,10 @@ public class ChatGetNewFriendMgr : MonoBehaviour
     {
         if (SearchInputField != null)
         {
-            if (SearchInputField.text != string.Empty)
+            int userid;
+            // Letters or a number too large for an int search nothing.
+            if (SearchInputField.text != string.Empty && int.TryParse(SearchInputField.text, out userid))
             {
-                // int.Parse throws on non-numeric or overflowing text; nothing here catches it.
-                int userid = int.Parse(SearchInputField.text);
                 ChatInputField.text = string.Empty;
                 HWChatTool.HWChatMain.MsgBoxMgr.GetNewFriendGetNewSearch(userid);
             }    
@@ -226,14 +226,18 @@ public class ChatGetNewFriendMgr : MonoBehaviour
     public void OnBtnSure()
     {
         ChatInputPanel.SetActive(false);
+        // A list reply may have cleared the selection while the panel was open: nobody to invite.
+        if (choseUser.Count == 0)
+        {
+            return;
+        }
         string content = ChatInputField.text;
         string userIDs = string.Empty;
         foreach (string userID in choseUser)
         {
             userIDs += userID + ",";
         }
-        // Drops the trailing comma, so "12,34," becomes "12,34". With an empty selection,
-        // Substring(0,-1) throws.
+        // Drops the trailing comma, so "12,34," becomes "12,34".
         userIDs = userIDs.Substring(0,userIDs.Length-1);
         
         HWChatTool.HWChatMain.MsgBoxMgr.SendNewFriendInvite(userIDs, content);

@@ -220,6 +220,7 @@ public class HWChatMain : MonoBehaviour
             {
                 has = true;
             }
+            reader.Close();
             if (has)
             {
                 // Quotes are doubled so names and image URLs containing ' stay valid SQL literals.

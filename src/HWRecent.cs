@@ -49,6 +49,7 @@ public class HWRecent : MonoBehaviour {
 				HWChatTool.HWChatMain.SaveRecentUserData(user);
 				SetRecent(user);
 			}
+			dr.Close();
 		}finally
 		{
 		}
@@ -102,6 +103,7 @@ public class HWRecent : MonoBehaviour {
 				isOnly = true;
 				notreadcount = dr.GetInt32(dr.GetOrdinal("NotReadCount"));
 			}
+			dr.Close();
 			// Single quotes are doubled so names and image URLs can go into the quoted SQL
 			// literals.
 			string senderImg = data["fromImg"].ToString().Replace("'", "''");
@@ -163,6 +165,7 @@ public class HWRecent : MonoBehaviour {
 				isOnly = true;
 				notreadcount = dr.GetInt32(dr.GetOrdinal("NotReadCount"));
 			}
+			dr.Close();
 			//读表信息
 			if(isOnly)//表存在
 			{
@@ -251,6 +254,7 @@ public class HWRecent : MonoBehaviour {
 		{
 			LastChatIndex = dr.GetInt64(dr.GetOrdinal("LastChatIndex"));
 		}
+		dr.Close();
 		// 0 means no chat has been recorded, so the placeholders stay.
 		if(LastChatIndex==0)
 		{
@@ -271,6 +275,7 @@ public class HWRecent : MonoBehaviour {
 			msgtime =HWChatTool.GetCurrentTime(dr.GetDateTime(dr.GetOrdinal("MsgTime")));
 
 		}
+		dr.Close();
 
 		string timeStr =HWChatTool.DwTimeToStrDateAndTime(msgtime)[1];
 		timeStr = timeStr.Substring(0,timeStr.Length-3);
@@ -314,10 +319,10 @@ public class HWRecent : MonoBehaviour {
 	public void SearchID()
 	{
 		HWChatTool.SoundMgr.PlayEffect(ClickClip);
-		if(SearchInputField.text!=null&&SearchInputField.text != string.Empty)
+		int searchId;
+		// Letters or a number too large for an int search nothing.
+		if(SearchInputField.text!=null&&SearchInputField.text != string.Empty&&int.TryParse(SearchInputField.text, out searchId))
 		{
-			// int.Parse throws on non-numeric input.
-			int searchId = int.Parse(SearchInputField.text);
 			if(_recents.ContainsKey(searchId))
 			{
 				SetTop(searchId);

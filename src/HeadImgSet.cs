@@ -64,9 +64,9 @@ public class HeadImgSet : MonoBehaviour {
           tempImage = null;
           break;
       }
-      // After a successful load, this destroys the GameObject the component sits on. On error, the
-      // object stays.
-      Destroy(gameObject);
     }
+    www.Dispose();
+    // Loaded or failed, this destroys the GameObject the component sits on.
+    Destroy(gameObject);
   }
 }

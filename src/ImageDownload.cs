@@ -119,10 +119,11 @@ public class ImageDownload : MonoBehaviour {
 				tempImage = null;
 				break;
 			}
-			// Destroy takes effect at the end of the frame, so resetting fillAmount on the next
-			// line still runs.
-			Destroy(this.gameObject);
-			loadingImage.fillAmount = 0;
 		}
+		downloadOperation.Dispose();
+		// Loaded or failed, the loader goes and the bar empties. Destroy takes effect at the end of
+		// the frame, so resetting fillAmount on the next line still runs.
+		Destroy(this.gameObject);
+		loadingImage.fillAmount = 0;
 	}
 }
