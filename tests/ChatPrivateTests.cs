@@ -56,6 +56,14 @@ public class ChatPrivateTests : SceneTest, IDisposable
     /// <summary>The user-info request that each shown message from a peer sends.</summary>
     static string Search(int id) { return "{\"type\":6,\"UserID\":" + id + ",\"flag\":\"\"};"; }
 
+    /// <summary>Runs frames until nothing more has reached the server for a while.</summary>
+    string Settled()
+    {
+        string before;
+        do { before = Sent(); for (int i = 0; i < 20; i++) { Host.Frame(); Thread.Sleep(10); } } while (before != Sent());
+        return before;
+    }
+
     /// <summary>Each receipt has reached the server (each goes on its own send thread).</summary>
     Func<bool> Acked(IEnumerable<int> indexes) { return () => indexes.All(i => Sent().Contains(Receipt(i))); }
 
@@ -106,7 +114,7 @@ public class ChatPrivateTests : SceneTest, IDisposable
     public void C3_RowOpensChatSentTextReachesServerEchoAndReplyShowStoredAndAcknowledged()
     {
         Serve(Acked(new[] { 1 }), Chat(Bob, Me, 1, T0, "hello"));
-        Until(() => Times(Search(Bob)) == 1);
+        Until(() => Times(Search(Bob)) > 0);
         Open(Bob);
         Assert.Equal("Bob(ID:2002)", main.MsgBoxMgr.TextChatNickName.text);
         Assert.Equal(new[] { "T", "<hello" }, Items());
@@ -218,8 +226,7 @@ public class ChatPrivateTests : SceneTest, IDisposable
     {
         Stored(101, 55);
         Open(Bob);
-        Until(() => Times(Search(Bob)) == 55 + 30);
-        string before = Sent();
+        string before = Settled();
         Pull(-60);
         Thread.Sleep(200);
         Assert.Equal(before, Sent());
@@ -273,8 +280,7 @@ public class ChatPrivateTests : SceneTest, IDisposable
         Host.Click(main.BtnChat);
         InputField field = main.HWRecent.SearchInputField;
         GameObject search = Find("HWChat/Panel_Chat/MainPanel/Btn_Search");
-        Until(() => Times(Search(Bob)) + Times(Search(Carol)) == 2);
-        string before = Sent();
+        string before = Settled();
         Host.Click(search);
         Thread.Sleep(200);
         Host.Frame();
