@@ -93,10 +93,9 @@ namespace UnityEngine.UI
         public Color color = Color.white;
         public bool raycastTarget = true;
         Material mat;
-        static readonly Material defaultMat = new Material();
         /// <summary>As in the engine, every Graphic without a material of its own shares this one.</summary>
-        public static Material defaultGraphicMaterial { get { return defaultMat; } }
-        public Material material { get { return mat ?? defaultGraphicMaterial; } set { mat = value; } }
+        static readonly Material defaultMat = new Material();
+        public Material material { get { return mat ?? defaultMat; } set { mat = value; } }
         public RectTransform rectTransform { get { return (RectTransform)transform; } }
         public virtual void SetNativeSize() { }
     }
