@@ -31,11 +31,11 @@ public class ChatSetStart : MonoBehaviour
         if (canClickTime <= 0f)
         {
             canClickTime = 0.3f;
-            var chatDataSearch = new
+            var sendData = new
             {
                 type = ChatDataConfig.MSG_REQ_TYPE.get_chatset
             };
-            HWChatTool.HWChatMain.SendMsg(chatDataSearch);    
+            HWChatTool.HWChatMain.SendMsg(sendData);    
         }
     }
 
@@ -79,14 +79,14 @@ public class ChatSetStart : MonoBehaviour
                 inputField.text = autoStr;
                 s = autoStr;
             }
-            var chatDataSearch = new
+            var sendData = new
             {
                 type = ChatDataConfig.MSG_REQ_TYPE.set_chatset,
                 autoMsg = s,
                 revAuto = toggle.isOn?1:0
                 
             };
-            HWChatTool.HWChatMain.SendMsg(chatDataSearch);
+            HWChatTool.HWChatMain.SendMsg(sendData);
         };
 
     }

@@ -16,24 +16,24 @@ public class DoubleClickScale : MonoBehaviour
 		if (this.transform.localScale.x != 1f || this.transform.localScale.y != 1f)
 		{
 			this.transform.localPosition = new Vector3(0f, 0f, 0f);
-            Tweener tweener3 = this.transform.DOScale(scaleFrom, 0.2f);
+            Tweener tweener = this.transform.DOScale(scaleFrom, 0.2f);
             // SetUpdate(true) ignores Time.timeScale, so the tween still runs while the game is
             // paused.
-            tweener3.SetUpdate(true);
-            tweener3.onComplete = delegate()
+            tweener.SetUpdate(true);
+            tweener.onComplete = delegate()
             {
             };
-            tweener3.SetEase(Ease.Linear);
+            tweener.SetEase(Ease.Linear);
 		}
 		else
 		{
 			this.transform.localPosition = new Vector3(0f, 0f, 0f);
-            Tweener tweener3 = this.transform.DOScale(scaleTo, 0.2f);
-            tweener3.SetUpdate(true);
-            tweener3.onComplete = delegate()
+            Tweener tweener = this.transform.DOScale(scaleTo, 0.2f);
+            tweener.SetUpdate(true);
+            tweener.onComplete = delegate()
             {
             };
-            tweener3.SetEase(Ease.Linear);
+            tweener.SetEase(Ease.Linear);
 		}
 	}
 }

@@ -14,14 +14,14 @@ public class FoolDefenseProgram : MonoBehaviour, IPointerClickHandler {
 
   public void OnPointerClick(PointerEventData eventData) {
     Camera cam = Camera.allCameras[0];
-    DateTime year_1_1 = DateTime.UtcNow;
+    DateTime now = DateTime.UtcNow;
     // FILETIME counts 100 ns ticks, so dividing by 1,000,000 gives units of 0.1 s. For example,
     // 15,000,000,000 ticks becomes 15000.
-    long timedata = year_1_1.ToFileTime() / 1000000;
-    string aaa = timedata.ToString();
+    long timedata = now.ToFileTime() / 1000000;
+    string timeStr = timedata.ToString();
     if (ClickCallFunc != null) {
       Debug.Log(timedata + "       " + BtnName + "        " + eventData.position + "         isClick");
-      ClickCallFunc.call(aaa, BtnName, eventData.position);
+      ClickCallFunc.call(timeStr, BtnName, eventData.position);
     }
   }
 }

@@ -39,9 +39,9 @@ public class GestureScale : MonoBehaviour
         //两个距离之差，为正表示放大手势， 为负表示缩小手势    
         float scale = newDistance - oldDistance;
         //放大因子， 一个不错的经验值    
-        float temp = scale / 300;
-        Vector3 tempScale = transform.localScale;
-        Vector3 newScale = new Vector3(tempScale.x + temp, tempScale.y + temp, tempScale.z + temp);
+        float scaleAdd = scale / 300;
+        Vector3 oldScale = transform.localScale;
+        Vector3 newScale = new Vector3(oldScale.x + scaleAdd, oldScale.y + scaleAdd, oldScale.z + scaleAdd);
 
         // A step that would take any axis below 0.5 is dropped, which sets the minimum scale.
         if (newScale.x >= 0.5f && newScale.y >= 0.5f && newScale.z >= 0.5f)

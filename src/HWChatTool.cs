@@ -110,10 +110,10 @@ public class HWChatTool : MonoBehaviour
     /// <param name="text"></param>
     public static void SetText(GameObject go, string path,string text)
     {
-        UnityEngine.UI.Text NickName = (Text)HWChatTool.FindCo(go, path, "Text");
-        if (NickName != null)
+        Text textCo = (Text)HWChatTool.FindCo(go, path, "Text");
+        if (textCo != null)
         {
-            NickName.text = text;
+            textCo.text = text;
         }
     }
 
@@ -124,10 +124,10 @@ public class HWChatTool : MonoBehaviour
     /// <param name="text"></param>
     public static void SetInputText(GameObject go, string path, string text)
     {
-        UnityEngine.UI.InputField NickName = (InputField)HWChatTool.FindCo(go, path, "InputField");
-        if (NickName != null)
+        InputField inputField = (InputField)HWChatTool.FindCo(go, path, "InputField");
+        if (inputField != null)
         {
-            NickName.text = text;
+            inputField.text = text;
         }
     }
 
@@ -233,8 +233,8 @@ public class HWChatTool : MonoBehaviour
         // Ticks from 0001-01-01 to 1970-01-01 UTC; subtracting them and dividing by 10^7 gives
         // Unix seconds.
         long epoch = 621355968000000000;
-        long ticksSinceEpoch = (dt.ToUniversalTime().Ticks - epoch) / 10000000;
+        long secondsSinceEpoch = (dt.ToUniversalTime().Ticks - epoch) / 10000000;
 
-        return ticksSinceEpoch;
+        return secondsSinceEpoch;
     }
 }

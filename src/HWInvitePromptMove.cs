@@ -10,9 +10,9 @@ public class HWInvitePromptMove : MonoBehaviour {
     //弹出停留的坐标
     public Transform MovePos;
     //移动目标的停留坐标
-    Vector3 vec1;
+    Vector3 stayPos;
     //移动目标的初始坐标
-    Vector3 vec2;
+    Vector3 startPos;
 
     //是否自动回位
     public bool autoBack;
@@ -25,21 +25,21 @@ public class HWInvitePromptMove : MonoBehaviour {
     void Start()
     {
         // Positions are captured in Start, so MovePos must not move later.
-        vec1 = MovePos.localPosition;
-        vec2 = transform.localPosition;
+        stayPos = MovePos.localPosition;
+        startPos = transform.localPosition;
 
         seq = DOTween.Sequence();
         if (autoBack)
         {
-            seq.Append(transform.DOLocalMove(vec1, 1.0f).SetEase(Ease.Linear)).AppendInterval(3.0f).
-                Append(transform.DOLocalMove(vec2, 1.0f)).AppendCallback(() =>
+            seq.Append(transform.DOLocalMove(stayPos, 1.0f).SetEase(Ease.Linear)).AppendInterval(3.0f).
+                Append(transform.DOLocalMove(startPos, 1.0f)).AppendCallback(() =>
                 {
                     MoveEnd.Invoke();
                 });
         }
         else
         {
-            seq.Append(transform.DOLocalMove(vec1, 1.0f).SetEase(Ease.Linear));
+            seq.Append(transform.DOLocalMove(stayPos, 1.0f).SetEase(Ease.Linear));
         }
     }
 
@@ -48,7 +48,7 @@ public class HWInvitePromptMove : MonoBehaviour {
         // Kills without completing, so the object returns from wherever it is now.
         seq.Kill(false);
         seq = DOTween.Sequence();
-        seq.Append(transform.DOLocalMove(vec2, 1.0f).SetEase(Ease.Linear)).AppendCallback(() =>
+        seq.Append(transform.DOLocalMove(startPos, 1.0f).SetEase(Ease.Linear)).AppendCallback(() =>
                 {
                     MoveEnd.Invoke();                    
                 });

@@ -95,12 +95,12 @@ public class HWRecent : MonoBehaviour {
 		{
 			string sUpdate = string.Format("SELECT * FROM rec_read WHERE Sender = {0} AND Receiver  = {1}",int.Parse(data["from"].ToString()), HWChatTool.HWChatMain.UserID);
 			Mono.Data.SqliteClient.SqliteDataReader dr = HWChatTool.HWChatMain.db.SelectWithStr(sUpdate);
-			bool isOnly =false;//是否有表
+			bool hasRow =false;//是否有表
 			int notreadcount =0;//表内原数
 			//读表信息
 			while(dr.Read())
 			{
-				isOnly = true;
+				hasRow = true;
 				notreadcount = dr.GetInt32(dr.GetOrdinal("NotReadCount"));
 			}
 			dr.Close();
@@ -108,7 +108,7 @@ public class HWRecent : MonoBehaviour {
 			// literals.
 			string senderImg = data["fromImg"].ToString().Replace("'", "''");
 			string senderName = data["fromName"].ToString().Replace("'", "''");
-			if(isOnly)//表存在
+			if(hasRow)//表存在
 			{
 				// Only a count above zero shows the badge, and this path never hides it.
 				int count =notreadcount;
@@ -158,16 +158,16 @@ public class HWRecent : MonoBehaviour {
 		{
 			string sUpdate = string.Format("SELECT * FROM rec_read WHERE Sender = {0} AND Receiver  = {1}",int.Parse((string)data["UserID"]), HWChatTool.HWChatMain.UserID);
 			Mono.Data.SqliteClient.SqliteDataReader dr = HWChatTool.HWChatMain.db.SelectWithStr(sUpdate);
-			bool isOnly =false;//是否有表
+			bool hasRow =false;//是否有表
 			int notreadcount =0;//表内原数
 			while(dr.Read())
 			{
-				isOnly = true;
+				hasRow = true;
 				notreadcount = dr.GetInt32(dr.GetOrdinal("NotReadCount"));
 			}
 			dr.Close();
 			//读表信息
-			if(isOnly)//表存在
+			if(hasRow)//表存在
 			{
 				int count =notreadcount;
 				if(count>0)//不同界面消息数量逻辑

@@ -9,7 +9,7 @@ public class HeadImgSet : MonoBehaviour {
   string picurl;
   string picname;
   Texture2D img;
-  Texture2D img2;
+  Texture2D localImg;
 
   void Awake() {
     filepath = API.AssetRoot + "/HeadImg/";
@@ -19,8 +19,8 @@ public class HeadImgSet : MonoBehaviour {
     if (!Directory.Exists(filepath)) {
       Directory.CreateDirectory(filepath);
     }
-    string[] extStr = imgurl.Split('/');
-    picname = extStr[5];
+    string[] urlParts = imgurl.Split('/');
+    picname = urlParts[5];
     // Call once per instance, because filepath is extended in place.
     filepath = filepath + picname + ".png";
     image = go.GetComponent<Image>();
@@ -43,18 +43,18 @@ public class HeadImgSet : MonoBehaviour {
           img = www.texture;
           Texture2D tempImage = img;
           if (tempImage != null) {
-            byte[] children = tempImage.EncodeToPNG();
+            byte[] pngBytes = tempImage.EncodeToPNG();
             // Written to the cache before display, so the next load of this URL takes the local
             // branch.
-            File.WriteAllBytes(filepath, children);
+            File.WriteAllBytes(filepath, pngBytes);
             // The pivot is at the bottom-left corner.
             Sprite tempSprite = Sprite.Create(tempImage, new Rect(0, 0, tempImage.width, tempImage.height), Vector2.zero);
             image.sprite = tempSprite;
           }
           break;
         case GetPicType.LocalLoad:
-          img2 = www.texture;
-          tempImage = img2;
+          localImg = www.texture;
+          tempImage = localImg;
           if (tempImage != null) {
             Sprite tempSprite = Sprite.Create(tempImage, new Rect(0, 0, tempImage.width, tempImage.height), Vector2.zero);
             image.sprite = tempSprite;

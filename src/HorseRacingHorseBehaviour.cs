@@ -31,7 +31,7 @@ public class HorseRacingHorseBehaviour : MonoBehaviour {
   private float eachAddSpeed = -0.008f;
   private float runForceSpeed = 200f;
   private float deltaTime = 0f;
-  private bool isWaitIng = true;
+  private bool isWaiting = true;
   private bool prepareWait = false;
   public bool isRunning = false;
   private int addSpeed;
@@ -73,12 +73,12 @@ public class HorseRacingHorseBehaviour : MonoBehaviour {
         return;
       }
       deltaTime = 0.0f;
-      isWaitIng = false;
+      isWaiting = false;
       prepareWait = false;
       HorseRunNext();
     } else {
       // After stopping, keeps stepping frames until the wait frame is reached.
-      if (isWaitIng == false) {
+      if (isWaiting == false) {
         HorseWait();
       }
     }
@@ -176,7 +176,7 @@ public class HorseRacingHorseBehaviour : MonoBehaviour {
     // Once the wait frame is shown, stepping stops. Until then, frames advance on the running
     // interval.
     if (HorseIndex == horseWaitIndex) {
-      isWaitIng = true;
+      isWaiting = true;
       prepareWait = false;
       LoadImg(horseRunPath, horseWaitIndex);
       return;

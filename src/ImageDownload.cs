@@ -19,7 +19,7 @@ public class ImageDownload : MonoBehaviour {
     private string picurl;
     private string picname;
 	private Texture2D img;
-	private Texture2D img2;
+	private Texture2D localImg;
 	
 	private WWW downloadOperation = null;
 	
@@ -52,8 +52,8 @@ public class ImageDownload : MonoBehaviour {
 			Directory.CreateDirectory(filepath);
 		}
 
-		string[] temp = imgurl.Split('/');//按'/'分割图片url,取出图片的名字
-		picname=Path.GetFileName(temp[5]);//取到头像图片的名字
+		string[] urlParts = imgurl.Split('/');//按'/'分割图片url,取出图片的名字
+		picname=Path.GetFileName(urlParts[5]);//取到头像图片的名字
 		Debug.Log(picname);
 		filepath = filepath+picname;//本地保存图片的路径
 		
@@ -95,9 +95,9 @@ public class ImageDownload : MonoBehaviour {
 				Texture2D tempImage = img;
 				if(tempImage!= null)
 				{
-					byte[] _uploadBytes = tempImage.EncodeToPNG();
+					byte[] pngBytes = tempImage.EncodeToPNG();
 					// Re-encoded as PNG, whatever the original format was.
-					File.WriteAllBytes(filepath, _uploadBytes);
+					File.WriteAllBytes(filepath, pngBytes);
 					//创建Sprite
 					Sprite sprite = Sprite.Create(tempImage,new Rect(0,0,tempImage.width,tempImage.height),Vector2.zero);  															
 					//赋值给image的Sprite
@@ -106,8 +106,8 @@ public class ImageDownload : MonoBehaviour {
 				break;
 			case GetPicType.LocalLoad:
 				//如果此张图片已经下载过,直接使用WWW类进行本地磁盘的访问
-				img2 = downloadOperation.texture;
-				tempImage = img2;
+				localImg = downloadOperation.texture;
+				tempImage = localImg;
 				if(tempImage!= null)
 				{
 					Sprite sprite = Sprite.Create(tempImage,new Rect(0,0,tempImage.width,tempImage.height),Vector2.zero);  								

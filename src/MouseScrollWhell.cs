@@ -23,14 +23,14 @@ public class MouseScrollWhell : MonoBehaviour {
 			scale = scaleOffset;
 		}
 		//得到缩放值
-		Vector3 v3 = transform.localScale;
+		Vector3 oldScale = transform.localScale;
 		// Zooming out stops at the last step above zero (half a step leaves room for rounding), as
 		// zero or below would hide or mirror the object.
-		if (Mathf.Min(v3.x, v3.y, v3.z) + scale < scaleOffset / 2) {
+		if (Mathf.Min(oldScale.x, oldScale.y, oldScale.z) + scale < scaleOffset / 2) {
 			return;
 		}
-		Vector3 vector = new Vector3(v3.x+scale,v3.y+scale,v3.z+scale);
+		Vector3 newScale = new Vector3(oldScale.x+scale,oldScale.y+scale,oldScale.z+scale);
 		//给当前对象赋值
-		transform.localScale = vector;
+		transform.localScale = newScale;
 	}
 }

@@ -795,9 +795,9 @@ public class MsgBoxMgr : MonoBehaviour
             GameObject ChatImgTo = Instantiate(ItemChatToImg) as GameObject;
             ChatImgTo.name = ((int)data["chatIndex"]).ToString();
             SetHeadImd(ChatImgTo, ImgHeadPath, HWChatMain.Img);
-            GameObject DownLoadHead = new GameObject("LoadHead");
-            ImageDownload DownLoadHeadScript = DownLoadHead.AddComponent<ImageDownload>();
-            DownLoadHeadScript.ImgLoad(FindGo(ChatImgTo, ImgChatImgPath), FindGo(ChatImgTo, ImgChatImgLoadingPath), (string)data["str"]);
+            GameObject DownLoadImg = new GameObject("LoadHead");
+            ImageDownload DownLoadImgScript = DownLoadImg.AddComponent<ImageDownload>();
+            DownLoadImgScript.ImgLoad(FindGo(ChatImgTo, ImgChatImgPath), FindGo(ChatImgTo, ImgChatImgLoadingPath), (string)data["str"]);
             ShowBigImg showBigImg = (ShowBigImg)FindCo(ChatImgTo, ImgChatImgPath, "ShowBigImg");
             showBigImg.ImgUrl = ((string)data["str"]).Replace("mini_", string.Empty);
             ChatImgTo.transform.parent = Content.transform;
@@ -810,9 +810,9 @@ public class MsgBoxMgr : MonoBehaviour
             GameObject ChatImgFrom = Instantiate(ItemChatFromImg) as GameObject;
             ChatImgFrom.name = ((int)data["chatIndex"]).ToString();
             SetHeadImd(ChatImgFrom, ImgHeadPath, (string)HWChatMain.SaveJsonData[((int)data["from"]).ToString()]["Img"]);
-            GameObject DownLoadHead = new GameObject("LoadHead");
-            ImageDownload DownLoadHeadScript = DownLoadHead.AddComponent<ImageDownload>();
-            DownLoadHeadScript.ImgLoad(FindGo(ChatImgFrom, ImgChatImgPath), FindGo(ChatImgFrom, ImgChatImgLoadingPath), (string)data["str"]);
+            GameObject DownLoadImg = new GameObject("LoadHead");
+            ImageDownload DownLoadImgScript = DownLoadImg.AddComponent<ImageDownload>();
+            DownLoadImgScript.ImgLoad(FindGo(ChatImgFrom, ImgChatImgPath), FindGo(ChatImgFrom, ImgChatImgLoadingPath), (string)data["str"]);
             ShowBigImg showBigImg = (ShowBigImg)FindCo(ChatImgFrom, ImgChatImgPath, "ShowBigImg");
             showBigImg.ImgUrl = ((string)data["str"]).Replace("mini_", string.Empty);
             ChatImgFrom.transform.parent = Content.transform;

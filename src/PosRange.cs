@@ -12,30 +12,30 @@ public class PosRange : MonoBehaviour
     /// </summary>
     private void Update()
     {
-        float width1 = rangeObj.GetComponent<RectTransform>().rect.width / 2;
-        float height1 = rangeObj.GetComponent<RectTransform>().rect.height / 2;
+        float rangeHalfWidth = rangeObj.GetComponent<RectTransform>().rect.width / 2;
+        float rangeHalfHeight = rangeObj.GetComponent<RectTransform>().rect.height / 2;
 
-        float width2 = GetComponent<RectTransform>().rect.width / 2;
-        float height2 = GetComponent<RectTransform>().rect.height / 2;
+        float halfWidth = GetComponent<RectTransform>().rect.width / 2;
+        float halfHeight = GetComponent<RectTransform>().rect.height / 2;
 
         Vector3 pos = transform.localPosition;
         // If the item is wider than the range, this first test wins and holds it to the left edge.
-        if (pos.x - width2 < -width1)
+        if (pos.x - halfWidth < -rangeHalfWidth)
         {
-            pos.x = width2 - width1;
+            pos.x = halfWidth - rangeHalfWidth;
         }
-        else if (pos.x + width2 > width1)
+        else if (pos.x + halfWidth > rangeHalfWidth)
         {
-            pos.x = width1 - width2;
+            pos.x = rangeHalfWidth - halfWidth;
         }
 
-        if (pos.y - height2 < - height1)
+        if (pos.y - halfHeight < - rangeHalfHeight)
         {
-            pos.y = height2 - height1;
+            pos.y = halfHeight - rangeHalfHeight;
         }
-        else if (pos.y + height2 > height1)
+        else if (pos.y + halfHeight > rangeHalfHeight)
         {
-            pos.y = height1 - height2;
+            pos.y = rangeHalfHeight - halfHeight;
         }
         transform.localPosition = pos;
     }
