@@ -14,11 +14,11 @@ public class RefreshEvent : MonoBehaviour
     {
         // A ScrollViewDragEnd is required on this object. Its callbacks must be set here before
         // any drag.
-        GetComponent<ScrollViewDragEnd>().callback1 = (state =>
+        GetComponent<ScrollViewDragEnd>().pullCallback = (state =>
         {
             ShowTip(state);
         });
-        GetComponent<ScrollViewDragEnd>().callback2 = UpdateList;
+        GetComponent<ScrollViewDragEnd>().refreshCallback = UpdateList;
     }
 
     public void ShowTip(bool state)

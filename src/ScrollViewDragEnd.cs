@@ -12,8 +12,8 @@ public class ScrollViewDragEnd : ScrollRect
 
     bool isDrag = false;
 
-    public Callback<bool> callback1;
-    public Callback callback2;
+    public Callback<bool> pullCallback;
+    public Callback refreshCallback;
     protected override void Awake()
     {
         base.Awake();
@@ -34,12 +34,12 @@ public class ScrollViewDragEnd : ScrollRect
         // tip stays shown and a refresh follows on release.
         if (content.localPosition.y < -90)
         {
-           callback1(true);
+           pullCallback(true);
             isNeedUpdate = true;
         }
         else
         {
-            callback1(false);
+            pullCallback(false);
         }
     }
     public override void OnBeginDrag(PointerEventData eventData)
@@ -52,12 +52,12 @@ public class ScrollViewDragEnd : ScrollRect
     public override void OnEndDrag(PointerEventData eventData)
     {
         base.OnEndDrag(eventData);
-        // callback1 and callback2 are called without null checks.
-        callback1(false);
+        // pullCallback and refreshCallback are called without null checks.
+        pullCallback(false);
         isDrag = false;
         if (isNeedUpdate)
         {
-            callback2();
+            refreshCallback();
         }
     }
 }
