@@ -100,7 +100,7 @@ public class ChatSetStart : MonoBehaviour
         if (ChatSet != null)
         {
             Toggle toggle = HWChatTool.FindGo(ChatSet, TogglePath).GetComponent<Toggle>();
-            toggle.isOn = (int) data["revAuto"] == 1 ? true : false;
+            toggle.isOn = (int) data["revAuto"] == 1;
             InputField inputField = HWChatTool.FindGo(ChatSet, InputFieldPath).GetComponent<InputField>();
             inputField.text = autoStr;
         }

@@ -184,11 +184,11 @@ public class HWChatMain : MonoBehaviour
         }
 
         // Messages give the sender as from, fromName and fromImg; the key is from as text.
-        SaveJsonData[(string)data["from"].ToString()] = new JsonData();
+        SaveJsonData[data["from"].ToString()] = new JsonData();
 
-        SaveJsonData[(string)data["from"].ToString()]["UserID"] = data["from"];
-        SaveJsonData[(string)data["from"].ToString()]["Name"] = data["fromName"];
-        SaveJsonData[(string)data["from"].ToString()]["Img"] = data["fromImg"];
+        SaveJsonData[data["from"].ToString()]["UserID"] = data["from"];
+        SaveJsonData[data["from"].ToString()]["Name"] = data["fromName"];
+        SaveJsonData[data["from"].ToString()]["Img"] = data["fromImg"];
     }
 
     /// <summary>

@@ -76,7 +76,7 @@ public class HWRecent : MonoBehaviour {
 		if(!_recents.ContainsKey(int.Parse(data["from"].ToString())))
 		{
 			HWChatTool.HWChatMain.SaveRecentUserDataByMsg(data);
-			_recents[int.Parse(data["from"].ToString())]= Instantiate(ItemRecent)as GameObject;
+			_recents[int.Parse(data["from"].ToString())]= Instantiate(ItemRecent);
 			_recents[int.Parse(data["from"].ToString())].name =int.Parse(data["from"].ToString()).ToString();
 			_recents[int.Parse(data["from"].ToString())].transform.parent = FriendListContent.transform;
 			_recents[int.Parse(data["from"].ToString())].transform.localScale = new Vector3(1,1,1);
@@ -141,7 +141,7 @@ public class HWRecent : MonoBehaviour {
 		//加载列表成员
 		if(!_recents.ContainsKey(int.Parse((string)data["UserID"])))
 		{
-			_recents[int.Parse((string)data["UserID"])]= Instantiate(ItemRecent)as GameObject;
+			_recents[int.Parse((string)data["UserID"])]= Instantiate(ItemRecent);
 			_recents[int.Parse((string)data["UserID"])].name =int.Parse((string)data["UserID"]).ToString();
 			_recents[int.Parse((string)data["UserID"])].transform.parent = FriendListContent.transform;
 			_recents[int.Parse((string)data["UserID"])].transform.localScale = new Vector3(1,1,1);

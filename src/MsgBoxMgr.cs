@@ -469,7 +469,7 @@ public class MsgBoxMgr : MonoBehaviour
         {
             Debug.Log("Insert Fail!");
         }
-        return successCnt == 2 ? true : false;
+        return successCnt == 2;
     }
 
     //加载
@@ -628,7 +628,7 @@ public class MsgBoxMgr : MonoBehaviour
         hasChatIndex.Add((int)data["chatIndex"]);
         if (!isFrom)
         {
-            GameObject ChatGiftTip = Instantiate(ItemChatGiftTip) as GameObject;
+            GameObject ChatGiftTip = Instantiate(ItemChatGiftTip);
             ChatGiftTip.name = ((int)data["chatIndex"]).ToString();
             SetText(ChatGiftTip, Text_GiftTipPath, (string)data["str"]);
             ChatGiftTip.transform.parent = Content.transform;
@@ -656,7 +656,7 @@ public class MsgBoxMgr : MonoBehaviour
             {
                 return;
             }
-            GameObject ChatGiftTo = Instantiate(ItemChatGiftTo) as GameObject;
+            GameObject ChatGiftTo = Instantiate(ItemChatGiftTo);
             ChatGiftTo.name = ((int)data["chatIndex"]).ToString();
             SetHeadImd(ChatGiftTo, ImgHeadPath, HWChatMain.Img);
             string userName = "我";
@@ -675,7 +675,7 @@ public class MsgBoxMgr : MonoBehaviour
             {
                 return;
             }
-            GameObject ChatGiftFrom = Instantiate(ItemChatGiftFrom) as GameObject;
+            GameObject ChatGiftFrom = Instantiate(ItemChatGiftFrom);
             ChatGiftFrom.name = ((int)data["chatIndex"]).ToString();
             SetHeadImd(ChatGiftFrom, ImgHeadPath, (string)HWChatMain.SaveJsonData[((int)data["from"]).ToString()]["Img"]);
             string userName = (string)HWChatMain.SaveJsonData[((int)data["from"]).ToString()]["Name"];
@@ -708,7 +708,7 @@ public class MsgBoxMgr : MonoBehaviour
             {
                 return;
             }
-            GameObject ChatGiftTo = Instantiate(ItemChatGiftTo) as GameObject;
+            GameObject ChatGiftTo = Instantiate(ItemChatGiftTo);
             ChatGiftTo.name = ((int)data["chatIndex"]).ToString();
             SetHeadImd(ChatGiftTo, ImgHeadPath, HWChatMain.Img);
             string userName = "我";
@@ -727,7 +727,7 @@ public class MsgBoxMgr : MonoBehaviour
             {
                 return;
             }
-            GameObject ChatGiftFrom = Instantiate(ItemChatGiftFrom) as GameObject;
+            GameObject ChatGiftFrom = Instantiate(ItemChatGiftFrom);
             ChatGiftFrom.name = ((int)data["chatIndex"]).ToString();
             SetHeadImd(ChatGiftFrom, ImgHeadPath, (string)HWChatMain.SaveJsonData[((int)data["from"]).ToString()]["Img"]);
             string userName = (string)HWChatMain.SaveJsonData[((int)data["from"]).ToString()]["Name"];
@@ -755,7 +755,7 @@ public class MsgBoxMgr : MonoBehaviour
         hasChatIndex.Add((int)data["chatIndex"]);
         if (isFrom)
         {
-            GameObject ChatFaceTo = Instantiate(ItemChatFaceTo) as GameObject;
+            GameObject ChatFaceTo = Instantiate(ItemChatFaceTo);
             ChatFaceTo.name = ((int)data["chatIndex"]).ToString();
             SetHeadImd(ChatFaceTo, ImgHeadPath, HWChatMain.Img);
             ChatFaces_GetSprite ChatFaces_GetSprite = (ChatFaces_GetSprite)FindCo(ChatFaceTo, ImgChatImgPath, "ChatFaces_GetSprite");
@@ -767,7 +767,7 @@ public class MsgBoxMgr : MonoBehaviour
         }
         else
         {
-            GameObject ChatFaceFrom = Instantiate(ItemChatFaceFrom) as GameObject;
+            GameObject ChatFaceFrom = Instantiate(ItemChatFaceFrom);
             ChatFaceFrom.name = ((int)data["chatIndex"]).ToString();
             SetHeadImd(ChatFaceFrom, ImgHeadPath, (string)HWChatMain.SaveJsonData[((int)data["from"]).ToString()]["Img"]);
             ChatFaces_GetSprite ChatFaces_GetSprite = (ChatFaces_GetSprite)FindCo(ChatFaceFrom, ImgChatImgPath, "ChatFaces_GetSprite");
@@ -792,7 +792,7 @@ public class MsgBoxMgr : MonoBehaviour
         hasChatIndex.Add((int)data["chatIndex"]);
         if (isFrom)
         {
-            GameObject ChatImgTo = Instantiate(ItemChatToImg) as GameObject;
+            GameObject ChatImgTo = Instantiate(ItemChatToImg);
             ChatImgTo.name = ((int)data["chatIndex"]).ToString();
             SetHeadImd(ChatImgTo, ImgHeadPath, HWChatMain.Img);
             GameObject DownLoadImg = new GameObject("LoadHead");
@@ -807,7 +807,7 @@ public class MsgBoxMgr : MonoBehaviour
         }
         else
         {
-            GameObject ChatImgFrom = Instantiate(ItemChatFromImg) as GameObject;
+            GameObject ChatImgFrom = Instantiate(ItemChatFromImg);
             ChatImgFrom.name = ((int)data["chatIndex"]).ToString();
             SetHeadImd(ChatImgFrom, ImgHeadPath, (string)HWChatMain.SaveJsonData[((int)data["from"]).ToString()]["Img"]);
             GameObject DownLoadImg = new GameObject("LoadHead");
@@ -835,7 +835,7 @@ public class MsgBoxMgr : MonoBehaviour
         hasChatIndex.Add((int)data["chatIndex"]);
         if (isFrom)
         {
-            GameObject ChatTo = Instantiate(ItemChatTo) as GameObject;
+            GameObject ChatTo = Instantiate(ItemChatTo);
             SetText(ChatTo, TextChatPath, (string)data["str"]);
             SetHeadImd(ChatTo, ImgHeadPath, HWChatMain.Img);
             ChatTo.transform.parent = Content.transform;
@@ -843,7 +843,7 @@ public class MsgBoxMgr : MonoBehaviour
             long time = long.Parse(data["time"].ToString());
             GameObject Chat_Text = FindGo(ChatTo, TextChatPath);
             GestureEvent.Get(Chat_Text).onHold = HoldUrl;
-            if (((string)data["str"]).Length > 12 && ((string)data["str"]).ToString().Substring(0, 4) == "http")
+            if (((string)data["str"]).Length > 12 && ((string)data["str"]).Substring(0, 4) == "http")
             {
                 Chat_Text.GetComponent<Text>().color = Color.blue;
                 GestureEvent.Get(Chat_Text).onClick = OpenTextUrl;
@@ -852,7 +852,7 @@ public class MsgBoxMgr : MonoBehaviour
         }
         else
         {
-            GameObject ChatFrom = Instantiate(ItemChatFrom) as GameObject;
+            GameObject ChatFrom = Instantiate(ItemChatFrom);
             SetText(ChatFrom, TextChatPath, (string)data["str"]);
             SetHeadImd(ChatFrom, ImgHeadPath, (string)HWChatMain.SaveJsonData[((int)data["from"]).ToString()]["Img"]);
             ChatFrom.transform.parent = Content.transform;
@@ -875,14 +875,14 @@ public class MsgBoxMgr : MonoBehaviour
 
     public void HoldUrl(GameObject go)
     {
-        GameObject holdUrlpre = Instantiate(HWChat_HoldUrl) as GameObject;
+        GameObject holdUrlpre = Instantiate(HWChat_HoldUrl);
 
         GameObject Frame = FindGo(holdUrlpre, "Bg/Frame");
         Frame.transform.position = go.transform.position;
         GameObject Btn_Copy = FindGo(holdUrlpre, "Bg/Frame/Btn_Copy");
         GameObject Btn_OpenUrl = FindGo(holdUrlpre, "Bg/Frame/Btn_OpenUrl");
         string url = go.GetComponent<Text>().text;
-        if (url.Length > 12 && url.ToString().Substring(0, 4) == "http")
+        if (url.Length > 12 && url.Substring(0, 4) == "http")
         {
             Btn_OpenUrl.SetActive(true);
             GestureEvent.Get(Btn_OpenUrl).onClick = delegate (GameObject btn)
@@ -916,7 +916,7 @@ public class MsgBoxMgr : MonoBehaviour
     public void AddItemTime(long time, bool showDate)
     {
         List<string> strDateTime = DwTimeToStrDateAndTime(time);
-        GameObject ChatTime = Instantiate(ItemChatTime) as GameObject;
+        GameObject ChatTime = Instantiate(ItemChatTime);
         if (showDate)
         {
             SetText(ChatTime, TextTimePath, strDateTime[0] + " " + strDateTime[1]);

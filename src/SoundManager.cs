@@ -93,7 +93,7 @@ public class SoundManager : MonoBehaviour
 		{
 			// Until LoadSoundAbCompleted has stored the bundle, bundle paths give a null clip.
 			if (this.SoundAssetBundle)
-				ac = (AudioClip)this.SoundAssetBundle.LoadAsset<AudioClip>(path);
+				ac = this.SoundAssetBundle.LoadAsset<AudioClip>(path);
 		}
 		return ac;
 	}

@@ -325,8 +325,8 @@ public class TweenManager : MonoBehaviour
     {
         // Fades the Image's material rather than the Image color: a copy of it, so that the images
         // sharing the material (the default UI one, say) keep theirs.
-        ((Image)obj.GetComponent<Image>()).material = Instantiate(((Image)obj.GetComponent<Image>()).material);
-        Tweener tween = ((Image)obj.GetComponent<Image>()).material.DOFade(opacity, dt).SetUpdate(true);
+        obj.GetComponent<Image>().material = Instantiate(obj.GetComponent<Image>().material);
+        Tweener tween = obj.GetComponent<Image>().material.DOFade(opacity, dt).SetUpdate(true);
         tween.onComplete = () => {
             // fun runs before the object is deactivated, so it still sees the object active.
             if (fun != null)
@@ -335,7 +335,7 @@ public class TweenManager : MonoBehaviour
             }
             tween.Kill();
             obj.SetActive(false);
-           ((Image)obj.GetComponent<Image>()).material.color = Color.white;
+           obj.GetComponent<Image>().material.color = Color.white;
 			};
 	}
 	public void LocalJump(GameObject obj,Vector3 endPos, float jumpPower, int numJumps, float duration, bool snapping, LuaFunction fun)
