@@ -10,8 +10,7 @@ public class CreateObj : MonoBehaviour
     {
         if(Prefabs[index] != null)
         {
-            GameObject item = Instantiate(Prefabs[index]);
-            return item;
+            return Instantiate(Prefabs[index]);
         }
         return null;
     }
@@ -20,8 +19,7 @@ public class CreateObj : MonoBehaviour
     {
         if (Prefabs[index] != null)
         {
-            GameObject item = Instantiate(Prefabs[index]);
-
+            Instantiate(Prefabs[index]);
         }
     }
 }

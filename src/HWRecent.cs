@@ -111,10 +111,9 @@ public class HWRecent : MonoBehaviour {
 			if(hasRow)//表存在
 			{
 				// Only a count above zero shows the badge, and this path never hides it.
-				int count =notreadcount;
-				if(count>0)//不同界面消息数量逻辑
+				if(notreadcount>0)//不同界面消息数量逻辑
 				{
-					SetNotRead(int.Parse(data["from"].ToString()),count);
+					SetNotRead(int.Parse(data["from"].ToString()),notreadcount);
 				}
 				// An existing row only gets its image and name refreshed; the unread count and
 				// last-chat index are not changed.
@@ -169,10 +168,9 @@ public class HWRecent : MonoBehaviour {
 			//读表信息
 			if(hasRow)//表存在
 			{
-				int count =notreadcount;
-				if(count>0)//不同界面消息数量逻辑
+				if(notreadcount>0)//不同界面消息数量逻辑
 				{
-					SetNotRead(int.Parse((string)data["UserID"]),count);
+					SetNotRead(int.Parse((string)data["UserID"]),notreadcount);
 				}
 			}
 		}

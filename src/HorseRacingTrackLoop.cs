@@ -175,8 +175,6 @@ public class HorseRacingTrackLoop : MonoBehaviour {
 		if (raceStage [horseIndex] >= raceMaxStage) {
 			return;
 		}
-		// This Random instance is created but never read.
-		System.Random ran = new System.Random();
 		passTime [horseIndex] = onceTime [raceStage [horseIndex], horseIndex];
 		float moveTo = StageRank [raceStage [horseIndex], horseIndex] * eachPos;
 		bool needSkill = false;

@@ -21,7 +21,7 @@ public class OpenInterface : MonoBehaviour
             SoundMgr.PlayEffect(EffectClick);
         if (Prefab != null)
         {
-            GameObject newPrefab = GameObject.Instantiate(Prefab);
+            GameObject.Instantiate(Prefab);
         }
 
     }
@@ -35,8 +35,7 @@ public class OpenInterface : MonoBehaviour
             SoundMgr.PlayEffect(EffectClick);
         if (Prefab != null)
         {
-            GameObject newPrefab = GameObject.Instantiate(Prefab);
-            return newPrefab;
+            return GameObject.Instantiate(Prefab);
         }
         return null;
     }
@@ -51,8 +50,7 @@ public class OpenInterface : MonoBehaviour
             SoundMgr.PlayEffect(EffectClick);
         if (indexPrefab[index] != null)
         {
-            GameObject newPrefab = GameObject.Instantiate(indexPrefab[index]);
-            return newPrefab;
+            return GameObject.Instantiate(indexPrefab[index]);
         }
         return null;
     }
