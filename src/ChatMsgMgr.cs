@@ -158,7 +158,7 @@ public class ChatMsgMgr : MonoBehaviour
                     bool isSave = true;
                     // mtype 3 goes to BuyChatCallBack and is always acknowledged. Other types are
                     // acknowledged only if GetChatMsg returns true.
-                    if ((int) data["mtype"] == 3)
+                    if ((int) data["mtype"] == (int) ChatDataConfig.CHAT_MSG_TYPE.gift_tip)
                     {
                         HWChatTool.HWChatMain.MsgBoxMgr.BuyChatCallBack(data);
                     }

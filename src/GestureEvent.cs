@@ -82,7 +82,7 @@ public class GestureEvent : MonoBehaviour,
         // Fires onHold at most once per press; isHold is cleared on the next press.
         if (isEnter && isDown && !isHold)
         {
-            if (System.DateTime.UtcNow.ToFileTime() - downTime > intervalTime * 10000000)
+            if (System.DateTime.UtcNow.ToFileTime() - downTime > intervalTime * System.TimeSpan.TicksPerSecond)
             {
                 isHold = true;
                 if (onHold != null)
@@ -103,7 +103,7 @@ public class GestureEvent : MonoBehaviour,
             isDown = false;
             // Longer than intervalTime after press gives onHoldUp, shorter gives onClick, never
             // both.
-            if (System.DateTime.UtcNow.ToFileTime() - downTime > intervalTime * 10000000)
+            if (System.DateTime.UtcNow.ToFileTime() - downTime > intervalTime * System.TimeSpan.TicksPerSecond)
             {
                 if (onHoldUp != null)
                 {

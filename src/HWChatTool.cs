@@ -177,7 +177,7 @@ public class HWChatTool : MonoBehaviour
         // time.
         DateTime startTime = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1));
         // Seconds to ticks: one second is 10000000 ticks of 100 ns.
-        long lTime = dwTime * 10000000;
+        long lTime = dwTime * TimeSpan.TicksPerSecond;
         TimeSpan toNow = new TimeSpan(lTime);
         DateTime time = startTime.Add(toNow);
 
@@ -206,11 +206,11 @@ public class HWChatTool : MonoBehaviour
     {
 
         DateTime startTime = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1));
-        long lTime = dwTime * 10000000;
+        long lTime = dwTime * TimeSpan.TicksPerSecond;
         TimeSpan toNow = new TimeSpan(lTime);
         DateTime time = startTime.Add(toNow);
 
-        long llastTime = lastTime * 10000000;
+        long llastTime = lastTime * TimeSpan.TicksPerSecond;
         TimeSpan tolastNow = new TimeSpan(llastTime);
         DateTime timelast = startTime.Add(tolastNow);
 
@@ -233,7 +233,7 @@ public class HWChatTool : MonoBehaviour
         // Ticks from 0001-01-01 to 1970-01-01 UTC; subtracting them and dividing by 10^7 gives
         // Unix seconds.
         long epoch = 621355968000000000;
-        long secondsSinceEpoch = (dt.ToUniversalTime().Ticks - epoch) / 10000000;
+        long secondsSinceEpoch = (dt.ToUniversalTime().Ticks - epoch) / TimeSpan.TicksPerSecond;
 
         return secondsSinceEpoch;
     }

@@ -238,7 +238,7 @@ public class MsgBoxMgr : MonoBehaviour
         {
             if (HWChatMain.SaveJsonData[userID.ToString()] != null)
             {
-                HWChat_ARG_ReqSend sendData = new HWChat_ARG_ReqSend(ChatDataConfig.MSG_REQ_TYPE.chat, userID, 3, chatStr);
+                HWChat_ARG_ReqSend sendData = new HWChat_ARG_ReqSend(ChatDataConfig.MSG_REQ_TYPE.chat, userID, (int)ChatDataConfig.CHAT_MSG_TYPE.gift_tip, chatStr);
                 HWChatMain.SendMsg(sendData);
             }
         }
@@ -248,7 +248,7 @@ public class MsgBoxMgr : MonoBehaviour
             HWChat_ARG_UserSearch SearchData = new HWChat_ARG_UserSearch(ChatDataConfig.MSG_REQ_TYPE.search, userID);
             HWChatMain.SendMsg(SearchData);
             //请求聊天
-            HWChat_ARG_ReqSend sendData = new HWChat_ARG_ReqSend(ChatDataConfig.MSG_REQ_TYPE.chat, userID, 3, chatStr);
+            HWChat_ARG_ReqSend sendData = new HWChat_ARG_ReqSend(ChatDataConfig.MSG_REQ_TYPE.chat, userID, (int)ChatDataConfig.CHAT_MSG_TYPE.gift_tip, chatStr);
             HWChatMain.SendMsg(sendData);
         }
     }
@@ -292,14 +292,14 @@ public class MsgBoxMgr : MonoBehaviour
     public void SendChatMsg()
     {
         HWChatTool.SoundMgr.PlayEffect(EffectClick);
-        HWChat_ARG_ReqSend sendData = new HWChat_ARG_ReqSend(ChatDataConfig.MSG_REQ_TYPE.chat, ChatUserID, 1, inputField.text);
+        HWChat_ARG_ReqSend sendData = new HWChat_ARG_ReqSend(ChatDataConfig.MSG_REQ_TYPE.chat, ChatUserID, (int)ChatDataConfig.CHAT_MSG_TYPE.text, inputField.text);
         HWChatMain.SendMsg(sendData);
         inputField.text = string.Empty;
     }
 
     public void SendChatImg(string url)
     {
-        HWChat_ARG_ReqSend sendData = new HWChat_ARG_ReqSend(ChatDataConfig.MSG_REQ_TYPE.chat, ChatUserID, 2, url);
+        HWChat_ARG_ReqSend sendData = new HWChat_ARG_ReqSend(ChatDataConfig.MSG_REQ_TYPE.chat, ChatUserID, (int)ChatDataConfig.CHAT_MSG_TYPE.img, url);
         HWChatMain.SendMsg(sendData);
     }
 
@@ -323,7 +323,7 @@ public class MsgBoxMgr : MonoBehaviour
 
     public void SendChatFace(string faceID)
     {
-        HWChat_ARG_ReqSend sendData = new HWChat_ARG_ReqSend(ChatDataConfig.MSG_REQ_TYPE.chat, ChatUserID, 4, faceID);
+        HWChat_ARG_ReqSend sendData = new HWChat_ARG_ReqSend(ChatDataConfig.MSG_REQ_TYPE.chat, ChatUserID, (int)ChatDataConfig.CHAT_MSG_TYPE.emoji, faceID);
         HWChatMain.SendMsg(sendData);
     }
     #endregion

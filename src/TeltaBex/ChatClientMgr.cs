@@ -205,7 +205,7 @@ namespace TeltaBex
                 isReceive = true;
                 // The receive is re-armed only after a successful read, so one failure ends
                 // receiving for this socket.
-                socket.BeginReceive(readBuff, 0, 1024, 0, ReceiveCallBack, socket);
+                socket.BeginReceive(readBuff, 0, readBuff.Length, 0, ReceiveCallBack, socket);
 
             }
             catch (System.Exception ex)
@@ -232,7 +232,7 @@ namespace TeltaBex
             // Connect blocks the caller until the server answers or the attempt fails, and a
             // failure throws here.
             m_Socket.Connect(IP, PORT);
-            m_Socket.BeginReceive(readBuff, 0, 1024, 0, ReceiveCallBack, m_Socket);
+            m_Socket.BeginReceive(readBuff, 0, readBuff.Length, 0, ReceiveCallBack, m_Socket);
             checkDisconnect = true;
             checkTime = DateTime.Now;
         }
