@@ -16,7 +16,7 @@ public class ChatDataConfig
         receive = 8,            //确认收到消息(chatIndex已存储)
         history = 9,            //请求聊天记录索引
         history_detail = 10,    //请求聊天记录详情
-        gift_Seed = 14,         //赠送种子
+        gift_seed = 14,         //赠送种子
         gift_gold = 15,         //赠送金币
         accept_gift = 16,       //领取礼物
         search_new = 17,        //获取推荐新好友列表

@@ -305,7 +305,7 @@ public class MsgBoxMgr : MonoBehaviour
 
     public void SendChatSendSeed(int seedID, int seedCnt)
     {
-        HWChat_ARG_GiftSeedReqSend sendData = new HWChat_ARG_GiftSeedReqSend(ChatDataConfig.MSG_REQ_TYPE.gift_Seed, seedID, seedCnt, ChatUserID);
+        HWChat_ARG_GiftSeedReqSend sendData = new HWChat_ARG_GiftSeedReqSend(ChatDataConfig.MSG_REQ_TYPE.gift_seed, seedID, seedCnt, ChatUserID);
         HWChatMain.SendMsg(sendData);
     }
 
