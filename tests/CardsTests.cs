@@ -88,7 +88,7 @@ public class CardsTests : SceneTest
         Assert.Equal(1, ends);
     }
 
-    // ---- K2: dragging ----
+    // ---- dragging ----
     readonly List<string> settled = new List<string>();
     readonly GameObject canvas, hand;
 
@@ -170,7 +170,7 @@ public class CardsTests : SceneTest
         Assert.Equal(new[] { home, home, "B>Frame" + V(400, 200) + Vector3.one }, settled);
     }
 
-    // ---- K3: card guide ----
+    // ---- card guide ----
     [Fact]
     public void CardGuideLoopsIdlePressDragWithTheSliderFillingAndRelease()
     {

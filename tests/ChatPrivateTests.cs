@@ -7,7 +7,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>The chat scene of example/ (ChatScene) with the server stand-in on loopback: jobs C3, C4, C5.</summary>
+/// <summary>The chat scene of example/ (ChatScene) with the server stand-in on loopback: private chat, chat history and recent contacts.</summary>
 public class ChatPrivateTests : SceneTest, IDisposable
 {
     const int Me = 1001, Bob = 2002, Carol = 3003, T0 = 1700000000;
@@ -111,7 +111,7 @@ public class ChatPrivateTests : SceneTest, IDisposable
     void Pull(float dy) { Host.Drag(Find("HWChat/Panel_Chat/MsgBox/ScrollView"), new Vector2(0, dy), 4); }
 
     [Fact]
-    public void C3_RowOpensChatSentTextReachesServerEchoAndReplyShowStoredAndAcknowledged()
+    public void RowOpensChatSentTextReachesServerEchoAndReplyShowStoredAndAcknowledged()
     {
         Serve(Acked(new[] { 1 }), Chat(Bob, Me, 1, T0, "hello"));
         Until(() => Times(Search(Bob)) > 0);
@@ -134,7 +134,7 @@ public class ChatPrivateTests : SceneTest, IDisposable
     }
 
     [Fact]
-    public void C3_MessageStoredTwiceGetsNoSecondReceiptOrItem()
+    public void MessageStoredTwiceGetsNoSecondReceiptOrItem()
     {
         Stored(5, 1);
         Open(Bob);
@@ -146,7 +146,7 @@ public class ChatPrivateTests : SceneTest, IDisposable
     }
 
     [Fact]
-    public void C3_PanelClosedPeerMessageRaisesRedDotAndUnreadCount()
+    public void PanelClosedPeerMessageRaisesRedDotAndUnreadCount()
     {
         ChatPanelMgr panel = main.ChatPanelMgr;
         Host.Run(0.2f);
@@ -176,7 +176,7 @@ public class ChatPrivateTests : SceneTest, IDisposable
     }
 
     [Fact]
-    public void C3_HeldLinkOffersCopyAndOpenHeldPlainTextCopyOnlyClickedLinkOpens()
+    public void HeldLinkOffersCopyAndOpenHeldPlainTextCopyOnlyClickedLinkOpens()
     {
         const string url = "http://127.0.0.1/page";
         main.MsgBoxMgr.StartChatWithUserDataFromLua(Bob, "Bob", "");
@@ -205,7 +205,7 @@ public class ChatPrivateTests : SceneTest, IDisposable
     }
 
     [Fact]
-    public void C4_ReopenShowsStoredPullAsksHistoryThenDetailForMissingWhichShowsAndStores()
+    public void ReopenShowsStoredPullAsksHistoryThenDetailForMissingWhichShowsAndStores()
     {
         Stored(101, 35);
         Open(Bob);
@@ -222,7 +222,7 @@ public class ChatPrivateTests : SceneTest, IDisposable
     }
 
     [Fact]
-    public void C4_ShortPullSendsNothingLongPullGivesLowestStoredPastTwentyAllStoredAsksNoDetail()
+    public void ShortPullSendsNothingLongPullGivesLowestStoredPastTwentyAllStoredAsksNoDetail()
     {
         Stored(101, 55);
         Open(Bob);
@@ -241,7 +241,7 @@ public class ChatPrivateTests : SceneTest, IDisposable
     }
 
     [Fact]
-    public void C5_NewSendersRowsOnTopWithPreviewTimeAndBadgeComeBackFromDatabaseAfterPlayerIn()
+    public void NewSendersRowsOnTopWithPreviewTimeAndBadgeComeBackFromDatabaseAfterPlayerIn()
     {
         for (int pass = 0; pass < 2; pass++)
         {
@@ -262,7 +262,7 @@ public class ChatPrivateTests : SceneTest, IDisposable
     }
 
     [Fact]
-    public void C5_UnreadPast99ShowsNinetyNinePlusAndStartChatClearsIt()
+    public void UnreadPast99ShowsNinetyNinePlusAndStartChatClearsIt()
     {
         Stored(1, 1);
         main.db.ExecuteQuery("UPDATE rec_read SET NotReadCount = 120");
@@ -273,7 +273,7 @@ public class ChatPrivateTests : SceneTest, IDisposable
     }
 
     [Fact]
-    public void C5_SearchIdEmptyDoesNothingKnownOpensItsChatUnknownOpensNewFriendSearch()
+    public void SearchIdEmptyDoesNothingKnownOpensItsChatUnknownOpensNewFriendSearch()
     {
         Stored(1, 1);
         Serve(Acked(new[] { 2 }), Chat(Carol, Me, 2, T0 + 20, "hey"));
@@ -301,7 +301,7 @@ public class ChatPrivateTests : SceneTest, IDisposable
     }
 
     [Fact]
-    public void C5_InfoDialogDeleteRemovesRowAndItsReadRecord()
+    public void InfoDialogDeleteRemovesRowAndItsReadRecord()
     {
         Stored(1, 1);
         Serve(Acked(new[] { 2 }), Chat(Carol, Me, 2, T0 + 20, "hey"));

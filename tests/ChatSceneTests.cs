@@ -10,7 +10,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>The chat scene of example/ (ChatScene) with the server stand-in on loopback: jobs C1, C2, C11, C12.</summary>
+/// <summary>The chat scene of example/ (ChatScene) with the server stand-in on loopback: login, server messages and prompts, the chat panel and button, pictures.</summary>
 public class ChatSceneTests : SceneTest, IDisposable
 {
     readonly ChatServer server = new ChatServer(0);
@@ -44,7 +44,7 @@ public class ChatSceneTests : SceneTest, IDisposable
     static string TextAt(string path) { return GameObject.Find(path).GetComponent<Text>().text; }
 
     [Fact]
-    public void C1_LoginReachesServerMakesDatabaseAndLogsInAgainAfterDrop()
+    public void LoginReachesServerMakesDatabaseAndLogsInAgainAfterDrop()
     {
         Login(server.Port);
         const string login = "{\"type\":2,\"phone\":\"138\",\"seesion\":\"s1\"};";
@@ -59,7 +59,7 @@ public class ChatSceneTests : SceneTest, IDisposable
     }
 
     [Fact]
-    public void C1_ConnectFailureLogsAndSendsNothing()
+    public void ConnectFailureLogsAndSendsNothing()
     {
         Login(FreePort());
         Host.Run(0.5f);
@@ -69,7 +69,7 @@ public class ChatSceneTests : SceneTest, IDisposable
     }
 
     [Fact]
-    public void C2_PlayerInSetsFriendsFillsRecentsAndShowsMailPromptOnlyForMail1()
+    public void PlayerInSetsFriendsFillsRecentsAndShowsMailPromptOnlyForMail1()
     {
         Login(server.Port);
         main.db.ExecuteQuery("INSERT INTO rec_read (Sender, Receiver, NotReadCount, LastChatIndex, SenderNickname) VALUES(2002, 1001, 2, 0, 'Bob')");
@@ -92,7 +92,7 @@ public class ChatSceneTests : SceneTest, IDisposable
     }
 
     [Fact]
-    public void C2_MessageSplitAcrossTwoReadsArrivesWhole()
+    public void MessageSplitAcrossTwoReadsArrivesWhole()
     {
         Login(server.Port);
         Until(() => server.ClientCount == 1 && Received().Length > 0);
@@ -106,7 +106,7 @@ public class ChatSceneTests : SceneTest, IDisposable
     }
 
     [Fact]
-    public void C2_MsgShowsPromptOrFadingGrayPrompt_TextSayingMsgAndSearchWithoutFlagRouted_UnknownTypeOnlyLogged()
+    public void MsgShowsPromptOrFadingGrayPrompt_TextSayingMsgAndSearchWithoutFlagRouted_UnknownTypeOnlyLogged()
     {
         Login(server.Port);
         Until(() => server.ClientCount == 1);
@@ -126,7 +126,7 @@ public class ChatSceneTests : SceneTest, IDisposable
     }
 
     [Fact]
-    public void C11_ChatButtonOpensPanelCloseButtonShowsItAgainNewFriendPromptOpensApplications()
+    public void ChatButtonOpensPanelCloseButtonShowsItAgainNewFriendPromptOpensApplications()
     {
         Login(server.Port);
         GameObject btnChat = GameObject.Find("HWChat/Btn_Chat");
@@ -150,7 +150,7 @@ public class ChatSceneTests : SceneTest, IDisposable
     }
 
     [Fact]
-    public void C11_UpdateHidesChatWithoutPlatformOrFarmGameOrWhenChatIsOff()
+    public void UpdateHidesChatWithoutPlatformOrFarmGameOrWhenChatIsOff()
     {
         GameObject btnChat = main.BtnChat;
         UnityEngine.Object.Destroy(GameObject.Find("Platform"));
@@ -172,7 +172,7 @@ public class ChatSceneTests : SceneTest, IDisposable
     }
 
     [Fact]
-    public void C12_PicturesDownloadIntoCacheThenLoadFromDiskWithoutNetwork()
+    public void PicturesDownloadIntoCacheThenLoadFromDiskWithoutNetwork()
     {
         int requests = 0;
         byte[] png = new Texture2D(2, 3).EncodeToPNG();

@@ -12,7 +12,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>The chat scene of example/ logged in to the server stand-in: jobs C6 to C10.</summary>
+/// <summary>The chat scene of example/ logged in to the server stand-in: invitations, new friends, settings, emoji, image and gift messages, image upload.</summary>
 public class ChatSocialTests : SceneTest, IDisposable
 {
     readonly ChatServer server = new ChatServer(0);
@@ -117,7 +117,7 @@ public class ChatSocialTests : SceneTest, IDisposable
     }
 
     [Fact]
-    public void C6_InvitationListPromptApplyDialogAndAcceptAddsContact()
+    public void InvitationListPromptApplyDialogAndAcceptAddsContact()
     {
         Click("HWChat/Btn_Chat");
         Click("HWChat/Panel_Chat/MainPanel/Btn_MainGetNewApply");
@@ -147,7 +147,7 @@ public class ChatSocialTests : SceneTest, IDisposable
     }
 
     [Fact]
-    public void C6_UnreadFirst_AcceptReplyOtherThanOneIgnored_RejectMarksRowRead()
+    public void UnreadFirst_AcceptReplyOtherThanOneIgnored_RejectMarksRowRead()
     {
         Click("HWChat/Btn_Chat");
         Click("HWChat/Panel_Chat/MainPanel/Btn_MainGetNewApply");
@@ -183,7 +183,7 @@ public class ChatSocialTests : SceneTest, IDisposable
     }
 
     [Fact]
-    public void C7_NewFriendListSelectionInviteAndSearch()
+    public void NewFriendListSelectionInviteAndSearch()
     {
         GameObject frame = NewFriends("3001", "3002");
         GameObject row = frame.transform.Find("List/Content/3002").gameObject;
@@ -208,7 +208,7 @@ public class ChatSocialTests : SceneTest, IDisposable
     }
 
     [Fact]
-    public void C7_SelectAllLabelAndClear_AddNeedsSelection_EmptySearchSendsNothing()
+    public void SelectAllLabelAndClear_AddNeedsSelection_EmptySearchSendsNothing()
     {
         GameObject frame = NewFriends("3001", "3002");
         Text all = frame.transform.Find("Btn_All/Text").GetComponent<Text>();
@@ -232,7 +232,7 @@ public class ChatSocialTests : SceneTest, IDisposable
     }
 
     [Fact]
-    public void C8_SettingsOpenWithServerValuesSaveAndUpdate()
+    public void SettingsOpenWithServerValuesSaveAndUpdate()
     {
         Click("HWChat/Btn_Chat");
         Click("HWChat/Panel_Chat/MainPanel/Btn_Set");
@@ -251,7 +251,7 @@ public class ChatSocialTests : SceneTest, IDisposable
     }
 
     [Fact]
-    public void C8_SecondStartWithinCooldownSendsNothing_OverlongTextSavesLastSaved()
+    public void SecondStartWithinCooldownSendsNothing_OverlongTextSavesLastSaved()
     {
         Click("HWChat/Btn_Chat");
         GameObject btn = Go("HWChat/Panel_Chat/MainPanel/Btn_Set");
@@ -274,7 +274,7 @@ public class ChatSocialTests : SceneTest, IDisposable
     }
 
     [Fact]
-    public void C9_EmojiImageAndGiftMessagesSendAndShow()
+    public void EmojiImageAndGiftMessagesSendAndShow()
     {
         string web = Http((path, body) => new Texture2D(path.Contains("mini_") ? 2 : 4, 3).EncodeToPNG());
         string img = web + "Uploads/Download/mini_p1.png";
@@ -308,7 +308,7 @@ public class ChatSocialTests : SceneTest, IDisposable
     }
 
     [Fact]
-    public void C9_FaceMinusOneSendsNothing_GiftFlagZeroAddsNoItem_GiftTipOpensChatWithOtherParty()
+    public void FaceMinusOneSendsNothing_GiftFlagZeroAddsNoItem_GiftTipOpensChatWithOtherParty()
     {
         box.StartChatWithUserDataFromLua(2002, "Bob", "");
         Click("HWChat/Panel_Chat/MsgBox/Btn_Face");
@@ -340,7 +340,7 @@ public class ChatSocialTests : SceneTest, IDisposable
     }
 
     [Fact]
-    public void C10_ChosenPictureUploadsAsJpgAndGoesToChatAsImage()
+    public void ChosenPictureUploadsAsJpgAndGoesToChatAsImage()
     {
         byte[] upload = null;
         string button = PictureButton((path, body) => { upload = body; return Encoding.UTF8.GetBytes(" 123.jpg\n"); });
@@ -361,7 +361,7 @@ public class ChatSocialTests : SceneTest, IDisposable
     }
 
     [Fact]
-    public void C10_CancelledDialogOrFailedUploadSendsNothing()
+    public void CancelledDialogOrFailedUploadSendsNothing()
     {
         int uploads = 0;
         string button = PictureButton((path, body) => { uploads++; return new byte[0]; });

@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Job H1: the horse race, built as the engine loads it, started as the Lua scripts do.</summary>
+/// <summary>The horse race, built as the engine loads it, started as the Lua scripts do.</summary>
 public class HorseRaceTests : SceneTest
 {
     const float Dt = 0.125f, W = 1280, EachPos = 800f / 9; // SetStart: (|-600| + |200|) / 9

@@ -10,7 +10,7 @@ using TeltaBex;
 using UnityEngine;
 using Xunit;
 
-/// <summary>N1-N4: the socket clients for Lua against the server stand-in on loopback.</summary>
+/// <summary>The socket clients for Lua against the server stand-in on loopback.</summary>
 public class NetworkTests : SceneTest, IDisposable
 {
     readonly ChatServer server = new ChatServer(0);
