@@ -27,7 +27,7 @@ public class HorseRacingHorseBehaviour : MonoBehaviour {
   public int HorseSpeedIndex = 1;
   public float NeedDeltaTime = 0.05f;
   public float NeedToDeltaTime = 0.05f;
-  private float MRDeltaTime = 0.05f;
+  private float baseDeltaTime = 0.05f;
   private float eachAddSpeed = -0.008f;
   private float runForceSpeed = 200f;
   private float deltaTime = 0f;
@@ -160,12 +160,12 @@ public class HorseRacingHorseBehaviour : MonoBehaviour {
   public void ChangeSpeed() {
     // Each unit of addSpeed shortens the interval by 0.008 s, clamped to 0.038 to 0.07. For
     // example, addSpeed 2 gives 0.034, which clamps to 0.038.
-    NeedToDeltaTime = MRDeltaTime + eachAddSpeed * addSpeed;
+    NeedToDeltaTime = baseDeltaTime + eachAddSpeed * addSpeed;
     NeedToDeltaTime = Mathf.Min(NeedToDeltaTime, 0.07f);
     NeedToDeltaTime = Mathf.Max(NeedToDeltaTime, 0.038f);
     // Pitch is the inverse interval ratio, so a faster horse sounds faster, clamped to 0.5 to
     // 1.5; e.g. 0.05 / 0.038 gives about 1.32.
-    needToPitch = MRDeltaTime / NeedToDeltaTime;
+    needToPitch = baseDeltaTime / NeedToDeltaTime;
     needToPitch = Mathf.Min(needToPitch, 1.5f);
     needToPitch = Mathf.Max(needToPitch, 0.5f);
   }
@@ -313,7 +313,7 @@ public class HorseRacingHorseBehaviour : MonoBehaviour {
     }
     // On arrival, restores the base interval and pitch, then runs the queued follow-up move once.
     tweener.onComplete = () => {
-      NeedToDeltaTime = MRDeltaTime;
+      NeedToDeltaTime = baseDeltaTime;
       needToPitch = 1f;
       if (needRunForce == true) {
         needRunForce = false;
